@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class scoreEffect : MonoBehaviour {
+
+	public UILabel txt;
+	
+	public void setScore(int score) {
+		txt.text = score.ToString();
+		txt.color = ColorManager.scoreColor[(int)Vars.colorNum];
+	}
+
+}
