@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using lormelin.classic;
-using lormelin.multi;
-using lormelin.oneshot;
 using SA.Common.Pattern;
 using UnityEngine;
 using UnityEngine.SceneManagement;
