@@ -50,10 +50,35 @@ static class Play
 		return Vars.gameManager;
 	}
 
+	// A brick put on the board as GameManager.makeStage puts one.
+	public static BRICK Place(GameManager game, int x, int y, int type, int hp)
+	{
+		GameObject prefab = type == 1 ? game.brick_rect : type < 6 ? Field<GameObject>(game, "brick_tri_" + (type - 1)) : type < 20 ? game.brick_item : game.brick_obj;
+		GameObject go = NGUITools.AddChild(game.gamePanel, prefab);
+		go.transform.localPosition = new Vector3(-325 + x * 65, 310 - y * 65, 0);
+		BRICK b = go.GetComponent<BRICK>();
+		b.setHp(hp);
+		b.setItem(type);
+		b.x = x;
+		b.y = y;
+		Vars.bricksArr[x, y] = b;
+		if (type < 11 || type > 16 && type != 25) Field<List<GameObject>>(game, "brickArr").Add(go);
+		return b;
+	}
+
+	// Shoots and plays until the balls are home and the bricks have moved.
+	public static void Turn(float x = 360, float y = 1000)
+	{
+		GameManager game = Vars.gameManager;
+		Shoot(x, y);
+		Xunit.Assert.True(Until(() => !Field<bool>(game, "isShot") || Field<bool>(game, "gameEnd"), 30f), "the turn did not end");
+		Engine.Run(0.2f);
+	}
+
 	public static void Tap(string button)
 	{
 		Xunit.Assert.True(Engine.Click(button), "no button " + button);
-		Engine.Run(0.1f);
+		Engine.Run(0.4f);
 	}
 
 	// A shot at the given point of the screen (0 0 bottom left), as `touch X Y`.
