@@ -21,6 +21,8 @@ public static class Scenes
 		Engine.RegisterScene("TITLE", Title);
 		Engine.RegisterScene("STAGE", Stage);
 		Engine.RegisterScene("GAME", () => Play(typeof(GameManager)));
+		Engine.RegisterScene("CLASSIC", () => Play(typeof(ClassicManager)));
+		Engine.RegisterScene("ONESHOT", () => Play(typeof(OneShotManager)));
 	}
 
 	// ---- helpers ----
@@ -319,7 +321,7 @@ public static class Scenes
 		speedUp.GetComponent<UISprite>().enabled = false;
 		speedUp.AddComponent<Animation>();
 		Set(m, "speedUp", speedUp);
-		Set(m, "danger", Sprite(ui, "danger", "danger", 0, -400).gameObject);
+		if (managerType.GetField("danger") != null) Set(m, "danger", Sprite(ui, "danger", "danger", 0, -400).gameObject);
 
 		FieldInfo effect = managerType.GetField("itemEffect");
 		if (effect != null)
@@ -329,13 +331,16 @@ public static class Scenes
 			effect.SetValue(m, fx);
 		}
 
-		GameObject star = Node(ui, "starObj", 0, 530);
-		StarObj so = star.AddComponent<StarObj>();
-		so.starImg_1 = Sprite(star, "starImg_1", "star");
-		so.starImg_2 = Sprite(star, "starImg_2", "star");
-		so.starImg_3 = Sprite(star, "starImg_3", "star");
-		so.fillGuage = Sprite(star, "fillGuage", "gauge");
-		Set(m, "starObj", so);
+		if (managerType.GetField("starObj") != null)
+		{
+			GameObject star = Node(ui, "starObj", 0, 530);
+			StarObj so = star.AddComponent<StarObj>();
+			so.starImg_1 = Sprite(star, "starImg_1", "star");
+			so.starImg_2 = Sprite(star, "starImg_2", "star");
+			so.starImg_3 = Sprite(star, "starImg_3", "star");
+			so.fillGuage = Sprite(star, "fillGuage", "gauge");
+			Set(m, "starObj", so);
+		}
 
 		string[,] items = { { "item_hpDown", "hpDown" }, { "item_addBall", "add30" }, { "item_powerUp", "powerUp" }, { "undoBtn", "undo" }, { "callBallBtn", "callBall" } };
 		for (int i = 0; i < items.GetLength(0); i++)
@@ -361,23 +366,33 @@ public static class Scenes
 		Set(m, "resultPanel", result);
 		Set(m, "gameResultTxt", Label(result, "gameResultTxt", "", 0, -50));
 		Set(m, "gameOverCoinTxt", Label(result, "gameOverCoinTxt", "", 250, 600));
-		GameObject stars = Node(result, "result_star");
-		Set(m, "result_star", stars);
-		for (int i = 1; i <= 3; i++) Sprite(stars, "star_" + i, "result_star", -100 + (i - 1) * 100, 150).gameObject.AddComponent<Animation>();
-		if (Offers(managerType, "nextStage")) Button(stars, "next", target, "nextStage", 150, -200);
-		Button(stars, "replay", target, "replay", 0, -200);
-		Button(stars, "goHome", target, "goHome", -150, -200);
-		if (Offers(managerType, "share")) Button(stars, "share", target, "share", 0, -300);
-		GameObject fail = Node(result, "result_fail");
-		Set(m, "result_fail", fail);
-		Button(fail, "replay", target, "replay", 100, -200);
-		Button(fail, "goHome", target, "goHome", -100, -200);
-		GameObject cont = Node(result, "result_continue");
-		Set(m, "result_continue", cont);
-		Set(m, "continueCostTxt", Label(cont, "continueCostTxt", "", 0, 0));
-		Set(m, "continueGauge", Sprite(cont, "continueGauge", "gauge", 0, 80));
-		Button(cont, "continueGame", target, "continueGame", 0, -100);
-		Button(cont, "closeContinuePanel", target, "closeContinuePanel", 0, -200);
+		foreach (string score in new[] { "bestScoreTxt", "getScoreTxt", "bestTxt", "curTxt" })
+			if (managerType.GetField(score) != null) Set(m, score, Label(result, score, "", 0, score.StartsWith("best") ? 100 : 40));
+		if (managerType.GetField("result_star") == null)
+		{
+			Button(result, "replay", target, "replay", 100, -200);
+			Button(result, "goHome", target, "goHome", -100, -200);
+		}
+		else
+		{
+			GameObject stars = Node(result, "result_star");
+			Set(m, "result_star", stars);
+			for (int i = 1; i <= 3; i++) Sprite(stars, "star_" + i, "result_star", -100 + (i - 1) * 100, 150).gameObject.AddComponent<Animation>();
+			if (Offers(managerType, "nextStage")) Button(stars, "next", target, "nextStage", 150, -200);
+			Button(stars, "replay", target, "replay", 0, -200);
+			Button(stars, "goHome", target, "goHome", -150, -200);
+			if (Offers(managerType, "share")) Button(stars, "share", target, "share", 0, -300);
+			GameObject fail = Node(result, "result_fail");
+			Set(m, "result_fail", fail);
+			Button(fail, "replay", target, "replay", 100, -200);
+			Button(fail, "goHome", target, "goHome", -100, -200);
+			GameObject cont = Node(result, "result_continue");
+			Set(m, "result_continue", cont);
+			Set(m, "continueCostTxt", Label(cont, "continueCostTxt", "", 0, 0));
+			Set(m, "continueGauge", Sprite(cont, "continueGauge", "gauge", 0, 80));
+			Button(cont, "continueGame", target, "continueGame", 0, -100);
+			Button(cont, "closeContinuePanel", target, "closeContinuePanel", 0, -200);
+		}
 
 		if (managerType.GetField("shopPanel") != null)
 		{

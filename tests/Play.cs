@@ -69,7 +69,7 @@ static class Play
 	// Shoots and plays until the balls are home and the bricks have moved.
 	public static void Turn(float x = 360, float y = 1000)
 	{
-		GameManager game = Vars.gameManager;
+		MonoBehaviour game = new MonoBehaviour[] { Vars.gameManager, Vars.classicManager, Vars.oneShotManager, Vars.multiManager }.First(m => m != null);
 		Shoot(x, y);
 		Xunit.Assert.True(Until(() => !Field<bool>(game, "isShot") || Field<bool>(game, "gameEnd"), 30f), "the turn did not end");
 		Engine.Run(0.2f);

@@ -1,0 +1,117 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// JOBS 21 and 22: the classic and one-shot modes, from the title.
+public class ModeTests
+{
+	static ClassicManager Classic()
+	{
+		Play.Title();
+		Play.Tap("goAcade");
+		Assert.Equal("CLASSIC", Engine.scene);
+		return Vars.classicManager;
+	}
+
+	[Fact]
+	public void ClassicPlaysTurnsUntilGameOverSavesTheBestAndContinuesForCoins()
+	{
+		ClassicManager classic = Classic();
+		int turns = 0;
+		for (; turns < 20 && !Play.Field<bool>(classic, "gameEnd"); turns++)
+		{
+			Assert.Equal(turns + 1, Play.Field<int>(classic, "startLine"));
+			Play.Shoot();
+			Engine.Run(0.2f);
+			Play.Tap("callBall");
+			Assert.True(Play.Until(() => !Play.Field<bool>(classic, "isShot") || Play.Field<bool>(classic, "gameEnd"), 5f));
+		}
+		Assert.True(Play.Field<bool>(classic, "gameEnd"));
+		Assert.Contains(Play.Bricks(), b => b.y == 12);
+		int score = Play.Field<int>(classic, "score");
+		Assert.Equal(score, Vars.classicBest);
+		Assert.Equal(score, PlayerPrefs.GetInt("classicBest"));
+		Assert.Equal(score.ToString(), classic.getScoreTxt.text);
+
+		Engine.Run(0.6f);
+		Vars.coin = 300;
+		Play.Tap("continueGame");
+		Engine.Run(2f);
+		Assert.Equal(200, Vars.coin);
+		Assert.DoesNotContain(Play.Bricks(), b => b.y >= 10);
+		Assert.False(Play.Field<bool>(classic, "gameEnd"));
+	}
+
+	[Fact]
+	public void AWorseClassicScoreKeepsTheBestAndTheBoostersWork()
+	{
+		ClassicManager classic = Classic();
+		Vars.classicBest = 100000;
+		int bricks = Play.Bricks().Count(b => b.type == 1);
+		Play.Tap("hpDown");
+		Assert.Equal(0, Play.Bricks().Count(b => b.type == 1));
+		int score = Play.Field<int>(classic, "score");
+		Assert.Equal(bricks * (bricks + 1) * 5, score);
+		Engine.Key(KeyCode.Alpha1);
+		Assert.Equal(100000, Vars.classicBest);
+		Assert.Equal("100000", classic.bestScoreTxt.text);
+
+		Vars.classicBest = 0;
+		Engine.Run(0.6f);
+		Play.Tap("closeContinuePanel");
+		Play.Tap("replay");
+		Engine.Run(0.2f);
+		Engine.Key(KeyCode.Alpha1);
+		Assert.Equal(0, Play.Field<int>(classic, "score"));
+		Assert.Equal(0, Vars.classicBest);
+	}
+
+	// A shot; the balls still flying after 8 s (some may run level between the walls) are called home.
+	static void Shoot(OneShotManager shot)
+	{
+		Play.Shoot();
+		if (!Play.Until(() => Play.Field<bool>(shot, "gameEnd"), 8f)) Play.Tap("callBall");
+		Assert.True(Play.Until(() => Play.Field<bool>(shot, "gameEnd"), 5f));
+	}
+
+	[Fact]
+	public void OneShotShootsItsHundredBallsOnceAndSavesOnlyABetterBest()
+	{
+		Play.Title();
+		Play.Tap("oneShotGame");
+		OneShotManager shot = Vars.oneShotManager;
+		int map = Play.Field<int>(shot, "mapNum");
+		Assert.InRange(map, 1001, 1007);
+		Assert.Equal("x100", shot.ballCountTxt.text);
+		Shoot(shot);
+		Assert.Equal(100, Play.Field<int>(shot, "isShotCount"));
+		int score = Play.Field<int>(shot, "score");
+		Assert.True(score > 0);
+		Assert.Equal(score, PlayerPrefs.GetInt("oneShotBest"));
+		Engine.Run(1.2f);
+		Assert.True(shot.resultPanel.activeSelf);
+		Assert.Equal(score.ToString(), shot.curTxt.text);
+
+		Play.Shoot();
+		Assert.Equal(100, Play.Field<int>(shot, "isShotCount"));
+
+		Vars.oneShotBest = score + 100000;
+		Play.Tap("replay");
+		Engine.Run(0.2f);
+		Assert.False(Play.Field<bool>(shot, "gameEnd"));
+		Shoot(shot);
+		Assert.Equal(score + 100000, Vars.oneShotBest);
+		Assert.Equal(score, PlayerPrefs.GetInt("oneShotBest"));
+	}
+
+	[Fact]
+	public void KeyAlpha2TakesAThirdOffEveryBrick()
+	{
+		Play.Title();
+		Play.Tap("oneShotGame");
+		BRICK brick = Play.Bricks().Where(b => b.type == 1).OrderByDescending(b => b.hp).First();
+		int hp = brick.hp;
+		Engine.Key(KeyCode.Alpha2);
+		Assert.Equal(hp - System.Math.Max(3, hp / 3), brick.hp);
+	}
+}
