@@ -23,6 +23,7 @@ public static class Scenes
 		Engine.RegisterScene("GAME", () => Play(typeof(GameManager)));
 		Engine.RegisterScene("CLASSIC", () => Play(typeof(ClassicManager)));
 		Engine.RegisterScene("ONESHOT", () => Play(typeof(OneShotManager)));
+		Engine.RegisterScene("MULTI", () => Play(typeof(MultiManager)));
 	}
 
 	// ---- helpers ----
@@ -111,6 +112,17 @@ public static class Scenes
 		Set(manager, manager is TitleManager ? "resultPanel" : "shopResultPanel", result);
 		Set(manager, "resultTxt", Label(result, "resultTxt"));
 		Set(manager, "shopResultImg", Sprite(result, "shopResultImg", "puchase01", 0, 120));
+	}
+
+	// A battle player's card: icon (UITexture) with name, country flag and removed-brick count.
+	static GameObject Player(GameObject parent, string name, float x, float y)
+	{
+		GameObject card = Node(parent, name, x, y);
+		card.AddComponent<UITexture>();
+		Label(card, "name", "", 0, 60);
+		Sprite(card, "country", "", 0, 0);
+		Label(card, "count", "", 0, -60);
+		return card;
 	}
 
 	// ---- prefabs ----
@@ -368,7 +380,16 @@ public static class Scenes
 		Set(m, "gameOverCoinTxt", Label(result, "gameOverCoinTxt", "", 250, 600));
 		foreach (string score in new[] { "bestScoreTxt", "getScoreTxt", "bestTxt", "curTxt" })
 			if (managerType.GetField(score) != null) Set(m, score, Label(result, score, "", 0, score.StartsWith("best") ? 100 : 40));
-		if (managerType.GetField("result_star") == null)
+		if (managerType.GetField("replayBtn") != null)
+		{
+			GameObject replay = Button(result, "replayBtn", target, "replay", 100, -200);
+			Set(m, "replayBtn", replay);
+			Set(m, "replayImg", Sprite(replay, "replayImg", "replay_ask", 0, 60));
+			Button(result, "goHome", target, "goHome", -100, -200);
+			Set(m, "winLoseTxt", Label(result, "winLoseTxt", "", 0, 200));
+			Set(m, "resultTxtImg", Sprite(result, "resultTxtImg", "", 0, 260));
+		}
+		else if (managerType.GetField("result_star") == null)
 		{
 			Button(result, "replay", target, "replay", 100, -200);
 			Button(result, "goHome", target, "goHome", -100, -200);
@@ -415,6 +436,23 @@ public static class Scenes
 			Set(m, "doubleChanceObj", dc);
 			Set(m, "doubleChanceCostTxt", Label(dc, "doubleChanceCostTxt"));
 			Button(dc, "buyDoubleChance", target, "buyDoubleChance");
+		}
+		if (managerType.GetField("connectPanel") != null)
+		{
+			GameObject connect = Node(root, "connectPanel");
+			Set(m, "connectPanel", connect);
+			Set(m, "loading", Sprite(connect, "loading", "loading", 0, -200).gameObject);
+			GameObject[] places = { connect, ui, result };
+			for (int i = 1; i <= 3; i++)
+			{
+				Set(m, "info_me" + i, Player(places[i - 1], "info_me" + i, -200, 300));
+				Set(m, "info_you" + i, Player(places[i - 1], "info_you" + i, 200, 300));
+			}
+			Set(m, "timeGauge", Sprite(ui, "timeGauge", "time", 0, 600));
+			GameObject call = (GameObject)managerType.GetField("callBallBtn").GetValue(m);
+			Set(m, "callballPriceTxt", Label(call, "callballPriceTxt", "", 0, -60));
+			Set(m, "callballPriceImg", Sprite(call, "callballPriceImg", "coin", -20, -60));
+			Set(m, "notEnouge", Sprite(ui, "notEnouge", "not_enough", 0, 0).gameObject);
 		}
 		Set(m, "localImgs", LocalImages(ui, 17, 640));
 		Fill(m, ui);

@@ -1,0 +1,186 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// JOBS 4, 7, 8, 9 and 23: the shop's billing, sign-in, cloud save, more games and battle.
+public class GoogleTests
+{
+	static string Log(System.Action action)
+	{
+		StringWriter console = new StringWriter();
+		TextWriter old = System.Console.Out;
+		System.Console.SetOut(console);
+		try { action(); }
+		finally { System.Console.SetOut(old); }
+		return console.ToString();
+	}
+
+	[Fact]
+	public void AnUnpaidPurchaseLeavesTheCoinsAndShowsTheFailedPanel()
+	{
+		TitleManager title = Play.Title();
+		Vars.coin = 40;
+		Play.Tap("openShop");
+		Assert.Equal("$ 2.9", Play.Text("buyBtn_1_cost"));
+		Play.Tap("setPack");
+		Assert.Equal("$ 29.9", Play.Text("buyBtn_8_cost"));
+		Play.Tap("buyBtn_8");
+		Assert.True(title.resultPanel.activeSelf);
+		Assert.Equal("PUCHASE\nFAILED!!\n\nTRY AGAIN", title.resultTxt.text);
+		Assert.Equal("puchase03", title.shopResultImg.spriteName);
+		Assert.Equal(40, Vars.coin);
+		Engine.Run(2f);
+		Assert.False(title.resultPanel.activeSelf);
+		Engine.Key(KeyCode.Escape);
+		Assert.False(title.shopPanel.activeSelf);
+	}
+
+	[Fact]
+	public void APurchaseThatATestMakesPayAddsThePackage()
+	{
+		TitleManager title = Play.Title();
+		Vars.coin = 40;
+		AndroidInAppPurchaseManager.Client.PayPurchases(true);
+		Play.Tap("openShop");
+		Play.Tap("setPack");
+		Play.Tap("buyBtn_7");
+		Assert.Equal(540, Vars.coin);
+		Assert.Equal(540, PlayerPrefs.GetInt("coin"));
+		Assert.Equal(new[] { 4, 4, 2 }, new[] { Vars.addBall, Vars.hpDown, Vars.powerUp - 2 });
+		Assert.Equal("540", Play.Text("shopCoinTxt"));
+		Assert.Equal("PUCHASE\nCOMPLETED!!", title.resultTxt.text);
+	}
+
+	[Fact]
+	public void SignInSubmitsTheScoresThenTheBoardsShow()
+	{
+		Play.Fresh();
+		PlayerPrefs.SetInt("day", int.Parse(Play.Today));
+		PlayerPrefs.SetString("star", "3,2,");
+		PlayerPrefs.SetInt("classicBest", 1234);
+		PlayerPrefs.SetInt("multiPoint", 5);
+		Engine.LoadScene("TITLE");
+		string signIn = Log(() => Play.Tap("showRank"));
+		Assert.Equal(GPConnectionState.STATE_CONNECTED, GooglePlayConnection.State);
+		Assert.Contains("score 5 sent to YOUR_LEADERBOARD_ID_STAR", signIn);
+		Assert.Contains("score 5 sent to YOUR_LEADERBOARD_ID_MULTI", signIn);
+		Assert.Contains("score 1234 sent to YOUR_LEADERBOARD_ID_CLASSIC", signIn);
+		Assert.Equal(1, PlayerPrefs.GetInt("autoLogin"));
+		Assert.Contains("YOUR_LEADERBOARD_ID_CLASSIC: 1234", Log(() => Play.Tap("showRank")));
+		Assert.Contains("achievements: none", Log(() => Play.Tap("showAchive")));
+	}
+
+	[Fact]
+	public void ASaveAClearAndALoadBringTheProgressBack()
+	{
+		Play.Title();
+		Play.Tap("showAchive");
+		Vars.coin = 777;
+		Vars.classicBest = 4321;
+		PlayerPrefs.SetString("star", "3,2,");
+		Play.Tap("openOption");
+		Play.Tap("gameSave");
+		Engine.Key(KeyCode.Alpha0);
+		Assert.Equal(0, PlayerPrefs.GetInt("coin"));
+		Play.Tap("gameLoad");
+		Assert.Equal("TITLE", Engine.scene);
+		Assert.Equal(777, PlayerPrefs.GetInt("coin"));
+		Assert.Equal(4321, PlayerPrefs.GetInt("classicBest"));
+		Assert.Equal("3,2,", PlayerPrefs.GetString("star"));
+		Assert.Equal(3, Vars.undo);
+		Assert.Equal(5, Vars.starCount);
+		Assert.Equal("777", Play.Text("shopCoinTxt"));
+	}
+
+	[Fact]
+	public void MoreGamesOpensTheStorePageAndSendsAnEvent()
+	{
+		Play.Title();
+		string log = Log(() => Play.Tap("moreGame"));
+		Assert.Contains("OpenURL https://play.google.com/store/apps/dev?id=YOUR_DEVELOPER_ID", log);
+		Assert.Contains("event moreGame", log);
+	}
+
+	static MultiManager Battle(int myNum)
+	{
+		Play.Title();
+		Play.Tap("goBattle");
+		Assert.Equal("TITLE", Engine.scene);
+		Assert.True(Engine.Click("goBattle"));
+		Assert.Equal("MULTI", Engine.scene);
+		MultiManager multi = Vars.multiManager;
+		typeof(MultiManager).GetField("myNum", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(multi, myNum);
+		string sent = Log(() => Engine.Run(1.5f));
+		Assert.Contains("sent USER$" + System.Environment.UserName + "^", sent);
+		Assert.True(multi.connectPanel.activeSelf);
+		GooglePlayRTM.Receive("USER$bob^kr^1^NULL");
+		Engine.Run(2f);
+		Assert.False(multi.connectPanel.activeSelf);
+		Assert.Equal("bob", multi.info_you2.transform.Find("name").GetComponent<UILabel>().text);
+		return multi;
+	}
+
+	[Fact]
+	public void ABattleIsWonByClearingFirst()
+	{
+		MultiManager multi = Battle(1);
+		Assert.Equal(11, Singleton<Levels>.Instance.w);
+		Assert.Equal("0/12", multi.info_me2.transform.Find("count").GetComponent<UILabel>().text);
+		GooglePlayRTM.Receive("REMOVE$4");
+		Assert.Equal("4/12", multi.info_you2.transform.Find("count").GetComponent<UILabel>().text);
+		string sent = Log(() =>
+		{
+			Play.Turn(300, 1000);
+			Play.Turn(420, 1000);
+		});
+		Assert.Contains("sent REMOVE$1", sent);
+		Assert.Contains("sent END$WIN", sent);
+		Assert.Equal("WIN", multi.winLoseTxt.text);
+		Assert.Equal(1, Vars.multiPoint);
+		Assert.Equal(1, PlayerPrefs.GetInt("multiPoint"));
+
+		Play.Tap("replayBtn");
+		Assert.False(multi.replayBtn.GetComponent<BoxCollider>().enabled);
+		Assert.True(multi.resultPanel.activeSelf);
+		GooglePlayRTM.Receive("REPLAY$1");
+		Assert.True(multi.connectPanel.activeSelf);
+	}
+
+	[Fact]
+	public void ABattleIsWonWhenThePeerLeavesAndLostOnTheOpponentsWin()
+	{
+		MultiManager multi = Battle(3);
+		GooglePlayRTM.Leave();
+		Engine.Run(0.1f);
+		Assert.Equal("WIN", multi.winLoseTxt.text);
+		Assert.False(multi.replayBtn.GetComponent<BoxCollider>().enabled);
+
+		multi = Battle(3);
+		GooglePlayRTM.Receive("END$WIN");
+		Engine.Run(1f);
+		Assert.Equal("LOSE", multi.winLoseTxt.text);
+		Assert.Equal(0, Vars.multiPoint);
+	}
+
+	[Fact]
+	public void TheTimerDecidesAndOnlyTheFirstCallBallIsFree()
+	{
+		MultiManager multi = Battle(3);
+		Vars.coin = 150;
+		Play.Shoot(700, 150);
+		Engine.Run(1f);
+		Play.Tap("callBall");
+		Assert.Equal(150, Vars.coin);
+		Assert.Equal("100", multi.callballPriceTxt.text);
+		Assert.True(Play.Until(() => !Play.Field<bool>(multi, "isShot"), 10f));
+		Play.Shoot(700, 150);
+		Engine.Run(1f);
+		Play.Tap("callBall");
+		Assert.Equal(50, Vars.coin);
+		Assert.False(multi.callBallBtn.GetComponent<BoxCollider>().enabled);
+
+		GooglePlayRTM.Receive("REMOVE$" + Play.Field<int>(multi, "totlaBlockCount"));
+		Assert.True(Play.Until(() => Play.Field<bool>(multi, "gameEnd"), 130f));
+		Assert.Equal("LOSE", multi.winLoseTxt.text);
+	}
+}
