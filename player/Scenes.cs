@@ -250,7 +250,9 @@ public static class Scenes
 		Shop(t, t.shopPanel);
 
 		GameObject daily = t.dailyPanel = Node(root, "dailyPanel");
-		Label(daily, "rewardTxt", "", 0, 40);
+		DailyReward reward = daily.AddComponent<DailyReward>();
+		reward.rewardTxt = Label(daily, "rewardTxt", "", 0, 40);
+		reward.coinTxt = t.shopCoinTxt;
 		Button(daily, "closeDaily", root, "closeDaily", 0, -100);
 
 		GameObject exit = t.exitPanel = Node(root, "exitPanel");
