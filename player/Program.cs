@@ -41,7 +41,7 @@ public static class Program
 				return false;
 			case "click":
 				if (!Engine.Click(arg)) Console.WriteLine("no button " + arg + " to tap");
-				Engine.Run(0.1f);
+				Engine.Run(0.25f);
 				break;
 			case "touch":
 				string[] xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);

@@ -106,11 +106,7 @@ public class EngineTests
 	public void SendMessageWithoutAReceiverIsLoggedNotThrown()
 	{
 		Play.Stage(1);
-		var console = new System.IO.StringWriter();
-		System.IO.TextWriter old = System.Console.Out;
-		System.Console.SetOut(console);
-		try { GameObject.Find("GameManager").SendMessage("noSuchMethod"); }
-		finally { System.Console.SetOut(old); }
-		Assert.Contains("SendMessage noSuchMethod has no receiver!", console.ToString());
+		string log = Play.Log(() => GameObject.Find("GameManager").SendMessage("noSuchMethod"));
+		Assert.Contains("SendMessage noSuchMethod has no receiver!", log);
 	}
 }

@@ -36,6 +36,7 @@ public class GameTests
 		Assert.StartsWith("3,0,", PlayerPrefs.GetString("star"));
 		Assert.Equal("60", Vars.gameManager.scoreTxt.text);
 		Assert.True(Vars.gameManager.result_star.activeInHierarchy);
+		Assert.Contains("[Share] BRICKS BREAK KING", Play.Log(() => Play.Tap("share")));
 
 		Play.Tap("goHome");
 		Assert.Equal("STAGE", Engine.scene);
@@ -89,38 +90,47 @@ public class GameTests
 		Assert.Equal(1, block.y);
 	}
 
-	[Fact]
-	public void BoostersUseStockThenCoinsThenOpenTheShop()
+	// A shot whose balls are called straight home.
+	static void QuickTurn(GameManager game)
 	{
-		GameManager game = Play.Stage(2);
+		Play.Shoot(300, 1000);
+		Engine.Run(0.3f);
+		Play.Tap("callBall");
+		Assert.True(Play.Until(() => !Play.Field<bool>(game, "isShot"), 5f));
+		Engine.Run(0.6f);
+	}
+
+	[Theory]
+	[InlineData("powerUp")]
+	[InlineData("hpDown")]
+	[InlineData("add30")]
+	public void BoostersUseStockThenCoinsThenOpenTheShop(string booster)
+	{
+		GameManager game = Play.Stage(25);
+		System.Reflection.FieldInfo stock = typeof(Vars).GetField(booster == "add30" ? "addBall" : booster);
+		stock.SetValue(null, 1);
 		Vars.coin = 100;
-		Play.Tap("powerUp");
-		Assert.Equal(0, Vars.powerUp);
-		Assert.Equal(2, Vars.power);
-		Assert.Equal(100, Vars.coin);
-
-		Play.Tap("add30");
-		Assert.Equal(0, Vars.addBall);
-		Assert.Equal("x80", game.ballCountTxt.text);
-
-		Dictionary<BRICK, int> before = Play.Bricks().ToDictionary(b => b, b => b.hp);
-		Play.Tap("hpDown");
-		Assert.Equal(0, Vars.hpDown);
-		foreach (KeyValuePair<BRICK, int> b in before)
-			if (b.Key) Assert.Equal(b.Value - System.Math.Max(3, b.Value / 3), b.Key.hp);
-			else Assert.True(b.Value <= 3);
-
-		Play.Turn(200, 1000);
-		Assert.Equal(1, Vars.power);
-		Assert.Equal("x50", game.ballCountTxt.text);
-
-		Play.Tap("powerUp");
-		Assert.Equal(0, Vars.coin);
-		Assert.Equal(0, PlayerPrefs.GetInt("coin"));
-		Play.Turn(200, 1000);
-		Play.Tap("powerUp");
+		PlayerPrefs.SetInt("coin", 100);
+		for (int use = 0; use < 2; use++)
+		{
+			Dictionary<BRICK, int> before = Play.Bricks().Where(b => b.type == 1).ToDictionary(b => b, b => b.hp);
+			Play.Tap(booster);
+			Assert.Equal(0, (int)stock.GetValue(null));
+			Assert.Equal(use == 0 ? 100 : 0, Vars.coin);
+			Assert.Equal(Vars.coin, PlayerPrefs.GetInt("coin"));
+			if (booster == "powerUp") Assert.Equal(2, Vars.power);
+			if (booster == "add30") Assert.Equal("x80", game.ballCountTxt.text);
+			if (booster == "hpDown")
+				foreach (KeyValuePair<BRICK, int> b in before)
+					Assert.Equal(System.Math.Max(0, b.Value - System.Math.Max(3, b.Value / 3)), b.Key ? b.Key.hp : 0);
+			QuickTurn(game);
+			Assert.Equal(1, Vars.power);
+			Assert.Equal("x50", game.ballCountTxt.text);
+		}
+		Play.Tap(booster);
 		Assert.True(game.shopPanel.activeSelf);
 		Assert.Equal(1, Vars.power);
+		Assert.Equal("x50", game.ballCountTxt.text);
 	}
 
 	[Fact]

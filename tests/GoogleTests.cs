@@ -1,20 +1,9 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // JOBS 4, 7, 8, 9 and 23: the shop's billing, sign-in, cloud save, more games and battle.
 public class GoogleTests
 {
-	static string Log(System.Action action)
-	{
-		StringWriter console = new StringWriter();
-		TextWriter old = System.Console.Out;
-		System.Console.SetOut(console);
-		try { action(); }
-		finally { System.Console.SetOut(old); }
-		return console.ToString();
-	}
-
 	[Fact]
 	public void AnUnpaidPurchaseLeavesTheCoinsAndShowsTheFailedPanel()
 	{
@@ -60,14 +49,14 @@ public class GoogleTests
 		PlayerPrefs.SetInt("classicBest", 1234);
 		PlayerPrefs.SetInt("multiPoint", 5);
 		Engine.LoadScene("TITLE");
-		string signIn = Log(() => Play.Tap("showRank"));
+		string signIn = Play.Log(() => Play.Tap("showRank"));
 		Assert.Equal(GPConnectionState.STATE_CONNECTED, GooglePlayConnection.State);
 		Assert.Contains("score 5 sent to YOUR_LEADERBOARD_ID_STAR", signIn);
 		Assert.Contains("score 5 sent to YOUR_LEADERBOARD_ID_MULTI", signIn);
 		Assert.Contains("score 1234 sent to YOUR_LEADERBOARD_ID_CLASSIC", signIn);
 		Assert.Equal(1, PlayerPrefs.GetInt("autoLogin"));
-		Assert.Contains("YOUR_LEADERBOARD_ID_CLASSIC: 1234", Log(() => Play.Tap("showRank")));
-		Assert.Contains("achievements: none", Log(() => Play.Tap("showAchive")));
+		Assert.Contains("YOUR_LEADERBOARD_ID_CLASSIC: 1234", Play.Log(() => Play.Tap("showRank")));
+		Assert.Contains("achievements: none", Play.Log(() => Play.Tap("showAchive")));
 	}
 
 	[Fact]
@@ -96,7 +85,7 @@ public class GoogleTests
 	public void MoreGamesOpensTheStorePageAndSendsAnEvent()
 	{
 		Play.Title();
-		string log = Log(() => Play.Tap("moreGame"));
+		string log = Play.Log(() => Play.Tap("moreGame"));
 		Assert.Contains("OpenURL https://play.google.com/store/apps/dev?id=YOUR_DEVELOPER_ID", log);
 		Assert.Contains("event moreGame", log);
 	}
@@ -110,7 +99,7 @@ public class GoogleTests
 		Assert.Equal("MULTI", Engine.scene);
 		MultiManager multi = Vars.multiManager;
 		typeof(MultiManager).GetField("myNum", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(multi, myNum);
-		string sent = Log(() => Engine.Run(1.5f));
+		string sent = Play.Log(() => Engine.Run(1.5f));
 		Assert.Contains("sent USER$" + System.Environment.UserName + "^", sent);
 		Assert.True(multi.connectPanel.activeSelf);
 		GooglePlayRTM.Receive("USER$bob^kr^1^NULL");
@@ -128,7 +117,7 @@ public class GoogleTests
 		Assert.Equal("0/12", multi.info_me2.transform.Find("count").GetComponent<UILabel>().text);
 		GooglePlayRTM.Receive("REMOVE$4");
 		Assert.Equal("4/12", multi.info_you2.transform.Find("count").GetComponent<UILabel>().text);
-		string sent = Log(() =>
+		string sent = Play.Log(() =>
 		{
 			Play.Turn(300, 1000);
 			Play.Turn(420, 1000);

@@ -84,6 +84,17 @@ static class Play
 	// A shot at the given point of the screen (0 0 bottom left), as `touch X Y`.
 	public static void Shoot(float x = 360, float y = 1000) { Engine.Touch(x, y); }
 
+	// What the game and the stand-ins print while the action runs.
+	public static string Log(Action action)
+	{
+		System.IO.StringWriter console = new System.IO.StringWriter();
+		System.IO.TextWriter old = Console.Out;
+		Console.SetOut(console);
+		try { action(); }
+		finally { Console.SetOut(old); }
+		return console.ToString();
+	}
+
 	public static T Field<T>(object script, string name)
 	{
 		return (T)script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(script);
