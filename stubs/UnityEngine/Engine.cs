@@ -421,10 +421,11 @@ namespace UnityEngine
 			c.destroyed = true;
 		}
 
-		internal static void StopCoroutinesIn(GameObject go)
+		// Deactivating an object stops the coroutines of its scripts.
+		internal static void StopCoroutines()
 		{
 			foreach (Coroutine co in coroutines)
-				if (co.owner && co.owner.owner.transform.root == go.transform.root && !co.owner.owner.activeInHierarchy) co.done = true;
+				if (co.owner && !co.owner.owner.activeInHierarchy) co.done = true;
 		}
 
 		// ---- messages ----

@@ -101,7 +101,7 @@ namespace UnityEngine
 			if (selfActive == value) return;
 			selfActive = value;
 			if (value) Engine.AwakeTree(this);
-			else Engine.StopCoroutinesIn(this);
+			else Engine.StopCoroutines();
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
