@@ -559,6 +559,9 @@ namespace UnityEngine
 			foreach (Collider2D c in colliders)
 				if (!c.destroyed && c.enabled && c.owner.inScene && c.owner.activeInHierarchy) live.Add(c);
 			bool[] hears = live.Select(c => HasReceiver(c.owner)).ToArray();
+			// Each collider's world bounds once a step; only the pairs whose bounds meet are tested closely.
+			float[,] box = new float[live.Count, 4];
+			for (int i = 0; i < live.Count; i++) live[i].Bounds(out box[i, 0], out box[i, 1], out box[i, 2], out box[i, 3]);
 			HashSet<long> now = new HashSet<long>();
 			List<Collider2D[]> entered = new List<Collider2D[]>();
 			for (int i = 0; i < live.Count; i++)
@@ -566,6 +569,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < live.Count; j++)
 				{
 					if (!hears[i] && !hears[j]) continue;
+					if (box[i, 2] < box[j, 0] || box[j, 2] < box[i, 0] || box[i, 3] < box[j, 1] || box[j, 3] < box[i, 1]) continue;
 					if (!Overlap.Test(live[i], live[j])) continue;
 					long key = Math.Min(live[i].id, live[j].id) * 0x100000000L + Math.Max(live[i].id, live[j].id);
 					now.Add(key);
