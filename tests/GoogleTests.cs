@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -98,6 +99,13 @@ public class GoogleTests
 		Assert.True(Engine.Click("goBattle"));
 		Assert.Equal("MULTI", Engine.scene);
 		MultiManager multi = Vars.multiManager;
+		Meet(multi, myNum);
+		return multi;
+	}
+
+	// Our number is set before it is sent; the peer's number 1 makes the map myNum + 1.
+	static void Meet(MultiManager multi, int myNum)
+	{
 		typeof(MultiManager).GetField("myNum", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(multi, myNum);
 		string sent = Play.Log(() => Engine.Run(1.5f));
 		Assert.Contains("sent USER$" + System.Environment.UserName + "^", sent);
@@ -106,37 +114,36 @@ public class GoogleTests
 		Engine.Run(2f);
 		Assert.False(multi.connectPanel.activeSelf);
 		Assert.Equal("bob", multi.info_you2.transform.Find("name").GetComponent<UILabel>().text);
-		return multi;
 	}
 
+	static string Count(GameObject info) { return info.transform.Find("count").GetComponent<UILabel>().text; }
+
+	// Map 7: five lines, three shown, and a hole that no ball can break.
 	[Fact]
-	public void ABattleIsWonByClearingFirst()
+	public void ABattleIsWonByClearingFirstEvenOnAMapWithAHole()
 	{
-		MultiManager multi = Battle(1);
+		MultiManager multi = Battle(6);
 		Assert.Equal(11, Singleton<Levels>.Instance.w);
-		Assert.Equal("0/12", multi.info_me2.transform.Find("count").GetComponent<UILabel>().text);
+		Assert.Equal("0/20", Count(multi.info_me2));
 		GooglePlayRTM.Receive("REMOVE$4");
-		Assert.Equal("4/12", multi.info_you2.transform.Find("count").GetComponent<UILabel>().text);
+		Assert.Equal("4/20", Count(multi.info_you2));
 		string sent = Play.Log(() =>
 		{
 			Play.Turn(300, 1000);
 			Play.Turn(420, 1000);
 		});
 		Assert.Contains("sent REMOVE$1", sent);
+		Assert.Equal(0, Play.Field<int>(multi, "startLine"));
+		foreach (BRICK brick in Play.Bricks().Where(b => b.type == 1)) brick.remove(brick.hp);
+		sent = Play.Log(() => Play.Turn());
 		Assert.Contains("sent END$WIN", sent);
 		Assert.Equal("WIN", multi.winLoseTxt.text);
 		Assert.Equal(1, Vars.multiPoint);
 		Assert.Equal(1, PlayerPrefs.GetInt("multiPoint"));
-
-		Play.Tap("replayBtn");
-		Assert.False(multi.replayBtn.GetComponent<BoxCollider>().enabled);
-		Assert.True(multi.resultPanel.activeSelf);
-		GooglePlayRTM.Receive("REPLAY$1");
-		Assert.True(multi.connectPanel.activeSelf);
 	}
 
 	[Fact]
-	public void ABattleIsWonWhenThePeerLeavesAndLostOnTheOpponentsWin()
+	public void ABattleIsWonWhenThePeerLeavesAndLostOnTheOpponentsWinThenReplayed()
 	{
 		MultiManager multi = Battle(3);
 		GooglePlayRTM.Leave();
@@ -144,11 +151,19 @@ public class GoogleTests
 		Assert.Equal("WIN", multi.winLoseTxt.text);
 		Assert.False(multi.replayBtn.GetComponent<BoxCollider>().enabled);
 
-		multi = Battle(3);
+		multi = Battle(6);
 		GooglePlayRTM.Receive("END$WIN");
 		Engine.Run(1f);
 		Assert.Equal("LOSE", multi.winLoseTxt.text);
 		Assert.Equal(0, Vars.multiPoint);
+
+		Play.Tap("replayBtn");
+		Assert.False(multi.replayBtn.GetComponent<BoxCollider>().enabled);
+		Assert.True(multi.resultPanel.activeSelf);
+		GooglePlayRTM.Receive("REPLAY$1");
+		Meet(multi, 6);
+		Assert.Equal("0/20", Count(multi.info_me2));
+		Assert.Equal(9, Play.Bricks().Count(b => b.type == 1));
 	}
 
 	[Fact]

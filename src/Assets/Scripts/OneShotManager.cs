@@ -175,6 +175,8 @@ public class OneShotManager : MonoBehaviour {
         makeStage();
         
         Vars.power = 1;
+        isPowerUp = false;
+        isAdd30 = false;
         item_powerUp.GetComponent<UISprite>().alpha = 1f;
         ballPos.GetComponent<UISprite>().color = ColorManager.ballColor[Vars.colorNum];
         item_addBall.GetComponent<UISprite>().alpha = 1f;

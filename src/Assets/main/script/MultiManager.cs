@@ -311,9 +311,9 @@ public class MultiManager : MonoBehaviour {
 		
 		for (int i = 0; i < Singleton<Levels>.Instance.w; i++){
 			for (int n = 0; n < Singleton<Levels>.Instance.h; n++){
-				if(Singleton<Levels>.Instance.cubes[i,startLine+n] > 0){
-					int val = Singleton<Levels>.Instance.cubes[i,startLine+n] / 1000;
-					if(val == 11 || val == 12 || val == 13 || val == 14 || val == 15){
+				if(Singleton<Levels>.Instance.cubes[i,n] > 0){
+					int val = Singleton<Levels>.Instance.cubes[i,n] / 1000;
+					if(val == 11 || val == 12 || val == 13 || val == 14 || val == 15 || val == 16){
 						
 					}else if(val == 25){
 						
