@@ -1,9 +1,11 @@
 // The player: builds the scenes (Scenes.cs), opens TITLE and reads one command a line from standard
 // input until `quit` or the end of input. PlayerPrefs are loaded from, and saved to, a file
-// (playerprefs.json in the current folder, or the path given as the first argument).
+// (playerprefs.json in the current folder, or the path given as the first argument); the cloud's saved
+// games in the file beside it that ends in .cloud.json.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 public static class Program
@@ -14,6 +16,7 @@ public static class Program
 	{
 		string prefs = args.Length > 0 ? args[0] : "playerprefs.json";
 		Scenes.Setup();
+		GooglePlaySavedGamesManager.SavesFile = Path.ChangeExtension(Path.GetFullPath(prefs), ".cloud.json");
 		Engine.LoadPrefs(prefs);
 		Engine.LoadScene("TITLE");
 		Engine.Run(0.1f);
@@ -52,6 +55,7 @@ public static class Program
 			case "key":
 				if (Enum.TryParse(arg, out KeyCode key)) Engine.Key(key);
 				else Console.WriteLine("keys: " + string.Join(", ", Enum.GetNames(typeof(KeyCode))));
+				Engine.Run(0.25f);
 				break;
 			case "wait":
 				if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float s)) Engine.Run(s);

@@ -41,45 +41,55 @@ public class GoogleTests
 		Assert.Equal("PUCHASE\nCOMPLETED!!", title.resultTxt.text);
 	}
 
+	// Signed in on an earlier run: the game signs in at start, after it has read the bests.
 	[Fact]
-	public void SignInSubmitsTheScoresThenTheBoardsShow()
+	public void StartedSignedInTheBoardsGetTheSavedBests()
 	{
 		Play.Fresh();
 		PlayerPrefs.SetInt("day", int.Parse(Play.Today));
 		PlayerPrefs.SetString("star", "3,2,");
 		PlayerPrefs.SetInt("classicBest", 1234);
 		PlayerPrefs.SetInt("multiPoint", 5);
-		Engine.LoadScene("TITLE");
-		string signIn = Play.Log(() => Play.Tap("showRank"));
+		PlayerPrefs.SetInt("autoLogin", 1);
+		string start = Play.Log(() =>
+		{
+			Engine.LoadScene("TITLE");
+			Engine.Run(0.1f);
+		});
 		Assert.Equal(GPConnectionState.STATE_CONNECTED, GooglePlayConnection.State);
-		Assert.Contains("score 5 sent to YOUR_LEADERBOARD_ID_STAR", signIn);
-		Assert.Contains("score 5 sent to YOUR_LEADERBOARD_ID_MULTI", signIn);
-		Assert.Contains("score 1234 sent to YOUR_LEADERBOARD_ID_CLASSIC", signIn);
-		Assert.Equal(1, PlayerPrefs.GetInt("autoLogin"));
-		Assert.Contains("YOUR_LEADERBOARD_ID_CLASSIC: 1234", Play.Log(() => Play.Tap("showRank")));
+		Assert.Contains("score 5 sent to YOUR_LEADERBOARD_ID_STAR", start);
+		Assert.Contains("score 5 sent to YOUR_LEADERBOARD_ID_MULTI", start);
+		Assert.Contains("score 1234 sent to YOUR_LEADERBOARD_ID_CLASSIC", start);
+		string boards = Play.Log(() => Play.Tap("showRank"));
+		Assert.Contains("YOUR_LEADERBOARD_ID_CLASSIC: 1234", boards);
+		Assert.Contains("YOUR_LEADERBOARD_ID_MULTI: 5", boards);
 		Assert.Contains("achievements: none", Play.Log(() => Play.Tap("showAchive")));
 	}
 
-	[Fact]
-	public void ASaveAClearAndALoadBringTheProgressBack()
+	// Two runs of the player on one prefs file, each a fresh start, as from the command line.
+	static string Run(string prefs, params string[] commands)
 	{
-		Play.Title();
-		Play.Tap("showAchive");
-		Vars.coin = 777;
-		Vars.classicBest = 4321;
-		PlayerPrefs.SetString("star", "3,2,");
-		Play.Tap("openOption");
-		Play.Tap("gameSave");
-		Engine.Key(KeyCode.Alpha0);
-		Assert.Equal(0, PlayerPrefs.GetInt("coin"));
-		Play.Tap("gameLoad");
-		Assert.Equal("TITLE", Engine.scene);
+		Play.Fresh();
+		System.IO.TextReader input = System.Console.In;
+		System.Console.SetIn(new System.IO.StringReader(string.Join("\n", commands)));
+		try { return Play.Log(() => Program.Main(new[] { prefs })); }
+		finally { System.Console.SetIn(input); }
+	}
+
+	[Fact]
+	public void ASaveInOneRunLoadsInTheNextAfterTheDeviceIsCleared()
+	{
+		string prefs = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "prefs.json");
+		System.IO.File.WriteAllText(prefs, "{\"coin\":777,\"classicBest\":4321,\"star\":\"3,2,\",\"day\":" + Play.Today + "}");
+		Assert.Contains("game saved as", Run(prefs, "click showRank", "click openOption", "click gameSave", "quit"));
+		string load = Run(prefs, "key Alpha0", "click showRank", "click openOption", "click gameLoad", "quit");
+		Assert.Contains("game loaded from", load);
 		Assert.Equal(777, PlayerPrefs.GetInt("coin"));
 		Assert.Equal(4321, PlayerPrefs.GetInt("classicBest"));
 		Assert.Equal("3,2,", PlayerPrefs.GetString("star"));
 		Assert.Equal(3, Vars.undo);
 		Assert.Equal(5, Vars.starCount);
-		Assert.Equal("777", Play.Text("shopCoinTxt"));
+		Assert.Contains("\"coin\": 777", System.IO.File.ReadAllText(prefs));
 	}
 
 	[Fact]

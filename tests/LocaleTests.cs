@@ -25,10 +25,13 @@ public class LocaleTests
 		StageBtn locked = Play.Find("STAGE 2").GetComponent<StageBtn>();
 		Assert.Equal("level_kr", locked.levelTxtImg.spriteName);
 		Assert.Equal("lock_kr", locked.lockTxtImg.spriteName);
+		Engine.LoadScene("CLASSIC");
+		Engine.Run(0.1f);
+		Assert.Equal("classic_title_kr", Vars.classicManager.titleImg.spriteName);
 	}
 
 	[Fact]
-	public void AnotherRegionKeepsThePlainSprites()
+	public void AnotherRegionOrNoneKeepsThePlainSprites()
 	{
 		TitleManager title = TitleIn("en-US");
 		Assert.Equal("us", Singleton<NativeManager>.Instance.countryCode);
@@ -36,5 +39,11 @@ public class LocaleTests
 		Assert.Equal("txt_0", title.localImgs[0].spriteName);
 		Play.Tap("goStage");
 		Assert.Equal("level", Play.Find("STAGE 2").GetComponent<StageBtn>().levelTxtImg.spriteName);
+
+		// A language without a region: no country, and the start goes on to the starter items.
+		title = TitleIn("ko");
+		Assert.Equal("", Singleton<NativeManager>.Instance.countryCode);
+		Assert.False(title.titleImg.enabled);
+		Assert.Equal(3, Vars.undo);
 	}
 }

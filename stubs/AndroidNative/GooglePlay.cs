@@ -1,8 +1,11 @@
 // Stand-in for Stan's Android Native Google Play services: sign-in makes a local player named after
 // this machine's user, leaderboards keep each board's best, achievements what was unlocked, saved
-// games keep snapshots by name for this run. Every answer comes back through the plug-in's events.
+// games keep snapshots by name in a file that the host names, apart from the device's PlayerPrefs.
+// Every answer comes back through the plug-in's events.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using UnityEngine;
 
 public enum GPConnectionState { STATE_DISCONNECTED, STATE_CONNECTED }
@@ -29,13 +32,17 @@ public class GooglePlayConnection : SA.Common.Pattern.Singleton<GooglePlayConnec
 		ActionPlayerDisconnected = delegate { };
 	}
 
+	// The service answers on a later frame, as the plug-in's connect does.
 	public void Connect()
 	{
-		if (state == GPConnectionState.STATE_CONNECTED) return;
-		state = GPConnectionState.STATE_CONNECTED;
-		GooglePlayManager.Instance.player = new GooglePlayerTemplate { name = Environment.UserName };
-		Debug.Log("[Google Play] signed in as " + Environment.UserName);
-		ActionPlayerConnected();
+		Engine.Later(() =>
+		{
+			if (state == GPConnectionState.STATE_CONNECTED) return;
+			state = GPConnectionState.STATE_CONNECTED;
+			GooglePlayManager.Instance.player = new GooglePlayerTemplate { name = Environment.UserName };
+			Debug.Log("[Google Play] signed in as " + Environment.UserName);
+			ActionPlayerConnected();
+		});
 	}
 }
 
@@ -101,12 +108,20 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
 	public static Action<GooglePlayResult> ActionAvailableGameSavesLoaded = delegate { };
 	public static Action<GP_SpanshotLoadResult> ActionGameSaveLoaded = delegate { };
 	// Newest first, as the plug-in lists them.
-	static readonly List<KeyValuePair<string, string>> saves = new List<KeyValuePair<string, string>>();
+	static List<KeyValuePair<string, string>> saves = new List<KeyValuePair<string, string>>();
 	public List<GP_SnapshotMeta> AvailableGameSaves = new List<GP_SnapshotMeta>();
+	// Where the service keeps the snapshots between runs; none keeps them for this run only.
+	public static string SavesFile;
+
+	static void Fetch()
+	{
+		if (SavesFile != null && File.Exists(SavesFile)) saves = JsonSerializer.Deserialize<List<KeyValuePair<string, string>>>(File.ReadAllText(SavesFile));
+	}
 
 	internal static void ResetState()
 	{
 		saves.Clear();
+		SavesFile = null;
 		ActionGameSaveResult = delegate { };
 		ActionAvailableGameSavesLoaded = delegate { };
 		ActionGameSaveLoaded = delegate { };
@@ -114,14 +129,17 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
 
 	public void CreateNewSnapshot(string name, string description, Texture2D image, string data, long playedTime)
 	{
+		Fetch();
 		saves.RemoveAll(s => s.Key == name);
 		saves.Insert(0, new KeyValuePair<string, string>(name, data));
+		if (SavesFile != null) File.WriteAllText(SavesFile, JsonSerializer.Serialize(saves));
 		Debug.Log("[Google Play] game saved as " + name + ": " + data);
 		ActionGameSaveResult(new GP_SpanshotLoadResult(true, new GP_Snapshot { stringData = data }));
 	}
 
 	public void LoadAvailableSavedGames()
 	{
+		Fetch();
 		AvailableGameSaves = new List<GP_SnapshotMeta>();
 		foreach (KeyValuePair<string, string> s in saves) AvailableGameSaves.Add(new GP_SnapshotMeta { Title = s.Key });
 		ActionAvailableGameSavesLoaded(new GooglePlayResult(true));

@@ -195,8 +195,8 @@ namespace UnityEngine
 		{
 			if (className == "java.util.Locale" && methodName == "getCountry" && typeof(T) == typeof(string))
 			{
-				string culture = System.Globalization.CultureInfo.CurrentCulture.Name;
-				string country = culture.Length == 0 ? string.Empty : new System.Globalization.RegionInfo(culture).TwoLetterISORegionName;
+				System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+				string country = culture.Name.Length == 0 || culture.IsNeutralCulture ? string.Empty : new System.Globalization.RegionInfo(culture.Name).TwoLetterISORegionName;
 				return (T)(object)country;
 			}
 			throw new NotSupportedException("Java bridge stand-in: " + className + "." + methodName);
