@@ -327,7 +327,7 @@ public static class Scenes
 		Set(m, "ballCountTxt", Label(ui, "ballCountTxt", "", 0, -540));
 		Set(m, "scoreTxt", Label(ui, "scoreTxt", "", 0, 560));
 		Set(m, "stageTxt", Label(ui, "stageTxt", "", 0, 483));
-		Set(m, "titleImg", Sprite(ui, "titleImg", managerType.Name.Replace("Manager", "").ToLower() + "_title", 0, 520));
+		if (managerType.GetField("titleImg") != null) Set(m, "titleImg", Sprite(ui, "titleImg", managerType.Name.Replace("Manager", "").ToLower() + "_title", 0, 520));
 		Set(m, "resetBallCount", Label(frame, "resetBallCount", "", 0, -440));
 		UILabel line = Label(ui, "remailLine", "", 250, 420);
 		Set(m, "remailLine", line.gameObject);
