@@ -83,11 +83,8 @@ public class ModeTests
 		int map = Play.Field<int>(shot, "mapNum");
 		Assert.InRange(map, 1001, 1007);
 		Assert.Equal("x100", shot.ballCountTxt.text);
-		Play.Tap("add30");
-		Play.Tap("powerUp");
-		Assert.Equal("x130", shot.ballCountTxt.text);
 		Shoot(shot);
-		int shots = Play.Field<int>(shot, "isShotCount");
+		Assert.Equal(100, Play.Field<int>(shot, "isShotCount"));
 		int score = Play.Field<int>(shot, "score");
 		Assert.True(score > 0);
 		Assert.Equal(score, PlayerPrefs.GetInt("oneShotBest"));
@@ -96,21 +93,28 @@ public class ModeTests
 		Assert.Equal(score.ToString(), shot.curTxt.text);
 
 		Play.Shoot();
-		Assert.Equal(shots, Play.Field<int>(shot, "isShotCount"));
+		Assert.Equal(100, Play.Field<int>(shot, "isShotCount"));
 
 		Vars.oneShotBest = score + 100000;
 		Play.Tap("replay");
 		Engine.Run(0.2f);
 		Assert.False(Play.Field<bool>(shot, "gameEnd"));
+		Play.Tap("add30");
+		Play.Tap("powerUp");
+		Assert.Equal("x130", shot.ballCountTxt.text);
+		Shoot(shot);
+		Assert.Equal(score + 100000, Vars.oneShotBest);
+		Assert.Equal(score, PlayerPrefs.GetInt("oneShotBest"));
+
+		Engine.Run(1.2f);
 		Vars.coin = 200;
+		Play.Tap("replay");
+		Engine.Run(0.2f);
 		Play.Tap("add30");
 		Play.Tap("powerUp");
 		Assert.Equal("x130", shot.ballCountTxt.text);
 		Assert.Equal(2, Vars.power);
 		Assert.Equal(0, Vars.coin);
-		Shoot(shot);
-		Assert.Equal(score + 100000, Vars.oneShotBest);
-		Assert.Equal(score, PlayerPrefs.GetInt("oneShotBest"));
 	}
 
 	[Fact]
