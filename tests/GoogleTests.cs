@@ -137,12 +137,15 @@ public class GoogleTests
 		Assert.Equal("0/20", Count(multi.info_me2));
 		GooglePlayRTM.Receive("REMOVE$4");
 		Assert.Equal("4/20", Count(multi.info_you2));
+		Assert.Single(Play.Bricks(), b => b.type == 16);
 		string sent = Play.Log(() =>
 		{
-			Play.Turn(300, 1000);
+			Play.Turn(100, 1000);
+			Assert.DoesNotContain(Play.Bricks(), b => b.type == 16);
 			Play.Turn(420, 1000);
 		});
 		Assert.Contains("sent REMOVE$1", sent);
+		Assert.DoesNotContain("Exception", sent);
 		Assert.Equal(0, Play.Field<int>(multi, "startLine"));
 		foreach (BRICK brick in Play.Bricks().Where(b => b.type == 1)) brick.remove(brick.hp);
 		sent = Play.Log(() => Play.Turn());

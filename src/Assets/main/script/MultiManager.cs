@@ -379,7 +379,7 @@ public class MultiManager : MonoBehaviour {
 					_makeBrick.y = n;
 					Vars.bricksArr[i,n] = _makeBrick;
 					
-					if(makeType == 11 || makeType == 12 || makeType == 13 || makeType == 14 || makeType == 15){
+					if(makeType == 11 || makeType == 12 || makeType == 13 || makeType == 14 || makeType == 15 || makeType == 16){
 						
 					}else if(makeType == 25){
 						
@@ -441,7 +441,7 @@ public class MultiManager : MonoBehaviour {
 					_makeBrick.y = n;
 					Vars.bricksArr[i,n] = _makeBrick;
 					
-					if(makeType == 11 || makeType == 12 || makeType == 13 || makeType == 14 || makeType == 15){
+					if(makeType == 11 || makeType == 12 || makeType == 13 || makeType == 14 || makeType == 15 || makeType == 16){
 						
 					}else if(makeType == 25){
 						
