@@ -165,9 +165,9 @@ public class GameTests
 		Assert.True(Play.Until(() => !Play.Field<bool>(game, "isShot"), 3f));
 	}
 
-	static GameManager GameOver()
+	static GameManager GameOver(int stage = 2)
 	{
-		GameManager game = Play.Stage(2);
+		GameManager game = Play.Stage(stage);
 		Play.Place(game, 0, 11, 1, 999);
 		Play.Turn(700, 1000);
 		Assert.True(Play.Field<bool>(game, "gameEnd"));
@@ -189,6 +189,18 @@ public class GameTests
 		Assert.DoesNotContain(Play.Bricks(), b => b.y >= 10);
 		Assert.False(game.resultPanel.activeSelf);
 		Assert.False(Play.Field<bool>(game, "gameEnd"));
+
+		// The continue takes the last bricks: with lines still to come the stage goes on, else it is cleared and stays ended.
+		foreach (int stage in new[] { 25, 2 })
+		{
+			game = GameOver(stage);
+			foreach (GameObject brick in Play.Field<List<GameObject>>(game, "brickArr").Where(b => b.GetComponent<BRICK>().y < 10).ToList()) game.removeBrick(brick);
+			Vars.coin = 100;
+			Play.Tap("continueGame");
+			Engine.Run(2f);
+			Assert.Equal(stage == 2, game.result_star.activeInHierarchy);
+			Assert.Equal(stage == 2, Play.Field<bool>(game, "gameEnd"));
+		}
 	}
 
 	[Fact]

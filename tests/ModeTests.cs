@@ -40,6 +40,26 @@ public class ModeTests
 		Assert.Equal(200, Vars.coin);
 		Assert.DoesNotContain(Play.Bricks(), b => b.y >= 10);
 		Assert.False(Play.Field<bool>(classic, "gameEnd"));
+
+		// Undo with no stock and no coins opens the shop; closing it shows the pause panel.
+		Vars.undo = 0;
+		Vars.coin = 0;
+		Play.Shoot();
+		Engine.Run(0.2f);
+		Play.Tap("undo");
+		Assert.True(classic.shopPanel.activeSelf);
+		Play.Tap("closeShop");
+		Assert.True(classic.pausePanel.activeSelf);
+		Play.Tap("resumeGame");
+		Play.Tap("callBall");
+		Assert.True(Play.Until(() => !Play.Field<bool>(classic, "isShot"), 5f));
+		Engine.Run(0.6f);
+
+		// Two columns reaching the bottom row in one turn end the game once.
+		Play.Place(classic, 0, 11, 1, 999);
+		Play.Place(classic, 10, 11, 1, 999);
+		string over = Play.Log(() => Play.Turn(100, 1000));
+		Assert.Single(over.Split('\n'), line => line.Contains("event CLASSIC "));
 	}
 
 	[Fact]
@@ -115,6 +135,15 @@ public class ModeTests
 		Assert.Equal("x130", shot.ballCountTxt.text);
 		Assert.Equal(2, Vars.power);
 		Assert.Equal(0, Vars.coin);
+
+		// Balls called home mid-volley: a tap before they are home fires no second volley.
+		Play.Shoot();
+		Engine.Run(1.5f);
+		Play.Tap("callBall");
+		int fired = Play.Field<int>(shot, "isShotCount");
+		Play.Shoot();
+		Assert.True(Play.Until(() => Play.Field<bool>(shot, "gameEnd"), 5f));
+		Assert.Equal(fired, Play.Field<int>(shot, "isShotCount"));
 	}
 
 	[Fact]

@@ -51,10 +51,10 @@ static class Play
 	}
 
 	// A brick put on the board as GameManager.makeStage puts one.
-	public static BRICK Place(GameManager game, int x, int y, int type, int hp)
+	public static BRICK Place(MonoBehaviour game, int x, int y, int type, int hp)
 	{
-		GameObject prefab = type == 1 ? game.brick_rect : type < 6 ? Field<GameObject>(game, "brick_tri_" + (type - 1)) : type < 20 ? game.brick_item : game.brick_obj;
-		GameObject go = NGUITools.AddChild(game.gamePanel, prefab);
+		string prefab = type == 1 ? "brick_rect" : type < 6 ? "brick_tri_" + (type - 1) : type < 20 ? "brick_item" : "brick_obj";
+		GameObject go = NGUITools.AddChild(Field<GameObject>(game, "gamePanel"), Field<GameObject>(game, prefab));
 		go.transform.localPosition = new Vector3(-325 + x * 65, 310 - y * 65, 0);
 		BRICK b = go.GetComponent<BRICK>();
 		b.setHp(hp);

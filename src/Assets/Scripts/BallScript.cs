@@ -51,6 +51,8 @@ public class BallScript : MonoBehaviour {
 		isSet = false;
 		coll.enabled = false;
 		
+		if(GetComponent<TweenPosition>())
+			Destroy(GetComponent<TweenPosition>());
 		TweenPosition _pos = gameObject.AddComponent<TweenPosition>();
 		_pos.from = gameObject.transform.localPosition;
 		_pos.to = pos;
@@ -67,6 +69,8 @@ public class BallScript : MonoBehaviour {
 	
 	public void move(Vector3 pos)
 	{
+		if(GetComponent<TweenPosition>())
+			Destroy(GetComponent<TweenPosition>());
 		TweenPosition _pos = gameObject.AddComponent<TweenPosition>();
 		_pos.from = gameObject.transform.localPosition;
 		_pos.to = pos;

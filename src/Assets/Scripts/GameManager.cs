@@ -1665,7 +1665,7 @@ public class GameManager : MonoBehaviour
             effect.transform.localPosition = continueRemoveArr[l].transform.localPosition;
             brickArr.Remove(continueRemoveArr[l]);
             Destroy(continueRemoveArr[l]);
-            bool flag4 = brickArr.Count == 0;
+            bool flag4 = brickArr.Count == 0 && startLine == 0;
             if (flag4)
             {
                 isClear = true;
@@ -1674,8 +1674,11 @@ public class GameManager : MonoBehaviour
         }
         danger.SetActive(false);
         yield return new WaitForSeconds(1f);
-        gameEnd = false;
-        isShot = false;
+        if (!isClear)
+        {
+            gameEnd = false;
+            isShot = false;
+        }
     }
 
     private IEnumerator stageClear()

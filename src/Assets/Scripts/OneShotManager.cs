@@ -574,8 +574,6 @@ public class OneShotManager : MonoBehaviour {
             }
                 
         }
-
-        isShot = false;
     }
 
     public void addBall(GameObject obj) {

@@ -53,9 +53,9 @@ public class SelectStagePanel : MonoBehaviour {
 
 		if(Vars.isTest) {
 			curStage = 500;
+		} else {
+			curStage = 45;
 		}
-
-		curStage = 45;
 
 		for(int i = 0 ; i < Vars.maxStage ; i++) {
 			GameObject temp = NGUITools.AddChild (btns, btnPrefab);
@@ -88,11 +88,11 @@ public class SelectStagePanel : MonoBehaviour {
 			tempCS.transform.localPosition = new Vector3(stPosX + i%4 * gap, stPosY, 0);
 		}
 
-		dragBg.height = ((Vars.maxStage/4)*170);
-		Debug.Log ("totalY " + ((Vars.maxStage/4)*170));
+		dragBg.height = (((Vars.maxStage+3)/4)*170);
+		Debug.Log ("totalY " + (((Vars.maxStage+3)/4)*170));
 		float posForY = (curStage-1)/4*170;
 		if(curStage > 4) posForY -= 20;
-		if(posForY > ((Vars.maxStage/4)*170)-1020) posForY = ((Vars.maxStage/4)*170)-1020;
+		if(posForY > (((Vars.maxStage+3)/4)*170)-1020) posForY = (((Vars.maxStage+3)/4)*170)-1020;
 
 		spring.target.y = posForY;
 		spring.enabled = true;

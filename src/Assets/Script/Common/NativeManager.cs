@@ -304,6 +304,7 @@ public class NativeManager : Singleton<NativeManager> {
 
 	private void ActionGameSaveResult(GP_SpanshotLoadResult result) {
 		GooglePlaySavedGamesManager.ActionGameSaveResult -= ActionGameSaveResult;
+		Destroy(Screenshot);
 		
 		if(result.IsSucceeded) {
 		} 

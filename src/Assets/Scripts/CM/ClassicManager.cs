@@ -1009,6 +1009,9 @@ public class ClassicManager : MonoBehaviour {
     }
 
     private void gameOver() {
+        if (gameEnd) {
+            return;
+        }
         Time.timeScale = 1f;
         gameEnd = true;
         gameResultTxt.text = "CONTINUE?";
@@ -1362,6 +1365,9 @@ public class ClassicManager : MonoBehaviour {
         AudioManager.Instance.Play(Vars.soundSource.getSnd("snd_btn"), 1f);
         isShop = false;
         shopPanel.SetActive(false);
+        if (Vars.pause) {
+            pauseGame();
+        }
     }
 
     private void buyCoin(GameObject obj) {

@@ -179,7 +179,7 @@ public class AudioManager : Singleton<AudioManager>
 			
             // Assign new BG music
             _activeMusic = source;
-			if(Vars.snd==1){
+			if(Vars.bgm==1){
 				// 소리설정 - 끔
 				_activeMusic.volume = 0;
 			}else{

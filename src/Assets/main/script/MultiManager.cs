@@ -1114,26 +1114,18 @@ public class MultiManager : MonoBehaviour {
 		Vars.pause = true;
 		replayBtn.GetComponent<BoxCollider>().enabled = false;
 		replayBtn.GetComponent<UISprite>().alpha = 0.5f;
+		stageClear ();
 		gameResultTxt.text = "PEER LEFT";
 		gameResultTxt.enabled = true;
-		if(gameEnd){
-			return;
-		}
-		
-		stageClear ();
 	}
 	
 	void peersDisconnected(){ //end
 		Vars.pause = true;
 		replayBtn.GetComponent<BoxCollider>().enabled = false;
 		replayBtn.GetComponent<UISprite>().alpha = 0.5f;
+		stageClear ();
 		gameResultTxt.text = "PEER LEFT";
 		gameResultTxt.enabled = true;
-		if(gameEnd){
-			return;
-		}
-		
-		stageClear ();
 	}	
 	#endregion
 	
