@@ -66,7 +66,7 @@ public class Levels : Singleton <Levels> {
 		}
 		else
 		{
-			using (FastStringReader reader = new FastStringReader(www.text))
+			using (StringReader reader = new StringReader(www.text))
 			{
 				bool isLine = false; int readNum = 0;
 				while(isLine == false)
@@ -135,7 +135,7 @@ public class Levels : Singleton <Levels> {
 			return;
 		}
 
-		using (FastStringReader reader = new FastStringReader(data.text))
+		using (StringReader reader = new StringReader(data.text))
 		{
 			bool isLine = false; int readNum = 0;
 			while(isLine == false)
