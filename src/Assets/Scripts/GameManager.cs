@@ -127,7 +127,7 @@ public class GameManager : MonoBehaviour
 
     private GameObject firstBall;
 
-    private int adballNum;
+    private int addBallNum;
 
     public UISprite itemEffect;
 
@@ -199,19 +199,17 @@ public class GameManager : MonoBehaviour
 
     private void Awake()
     {
-        bool flag = Vars.screenWid == 0f;
-        if (flag)
+        if (Vars.screenWid == 0f)
         {
             Singleton<LoadVars>.Instance.Init();
         }
         Application.targetFrameRate = 120;
-        Vars.gameManager = base.GetComponent<GameManager>();
+        Vars.gameManager = GetComponent<GameManager>();
         Vars.oneShotManager = null;
         Vars.classicManager = null;
         Vars.multiManager = null;
         bg.transform.localScale = new Vector3(Vars.screenWid, 1f, 1f);
-        bool flag2 = Vars.screenWid > 1f;
-        if (flag2)
+        if (Vars.screenWid > 1f)
         {
             gamePanel.transform.localScale = new Vector3(Vars.screenWid, 1f, 1f);
             framePanel.transform.localScale = new Vector3(Vars.screenWid, 1f, 1f);
@@ -238,8 +236,7 @@ public class GameManager : MonoBehaviour
 
     private void loadStage()
     {
-        bool flag = Vars.selectStage == 0;
-        if (flag)
+        if (Vars.selectStage == 0)
         {
             Vars.selectStage = 555;
         }
@@ -258,8 +255,7 @@ public class GameManager : MonoBehaviour
         isPause = false;
         Vars.pause = false;
         isClear = false;
-        bool flag = shotRoutine != null;
-        if (flag)
+        if (shotRoutine != null)
         {
             StopCoroutine(shotRoutine);
         }
@@ -288,9 +284,9 @@ public class GameManager : MonoBehaviour
     private void makeStage()
     {
         Vars.playTime++;
-        foreach (Transform v in gamePanel.transform)
+        foreach (Transform child in gamePanel.transform)
         {
-            Destroy(v.gameObject);
+            Destroy(child.gameObject);
         }
         CancelInvoke();
         resetBallCount.enabled = false;
@@ -299,106 +295,24 @@ public class GameManager : MonoBehaviour
         curBallCount = Singleton<Levels>.Instance.startBall;
         stageTxt.text = Vars.selectStage.ToString();
         int w = localImgs[4].width + stageTxt.width;
-        localImgs[4].transform.localPosition = new Vector3((float)(-(w / 2)), 483f, 0f);
-        stageTxt.transform.localPosition = localImgs[4].transform.localPosition + new Vector3((float)(localImgs[4].width + 5), 0f, 0f);
+        localImgs[4].transform.localPosition = new Vector3(-(w / 2), 483f, 0f);
+        stageTxt.transform.localPosition = localImgs[4].transform.localPosition + new Vector3(localImgs[4].width + 5, 0f, 0f);
         brickArr = new List<GameObject>();
         Vars.bricksArr = new BRICK[gridX, gridY];
-        for (int j = 0; j < gridX; j++)
+        for (int i = 0; i < gridX; i++)
         {
-            for (int k = 0; k < gridY; k++)
+            for (int j = 0; j < gridY; j++)
             {
-                Vars.bricksArr[j, k] = null;
+                Vars.bricksArr[i, j] = null;
             }
         }
         ballCountTxt.text = "x" + curBallCount;
         startLine = Singleton<Levels>.Instance.startLine;
-        for (int l = 0; l < gridX; l++)
-        {
-            for (int m = 0; m < Singleton<Levels>.Instance.showLine; m++)
-            {
-                bool flag3 = Singleton<Levels>.Instance.cubes[l, startLine + m] > 0;
-                if (flag3)
-                {
-                    makeType = Singleton<Levels>.Instance.cubes[l, startLine + m] / 1000;
-                    maekHp = Singleton<Levels>.Instance.cubes[l, startLine + m] % 1000;
-                    switch (makeType)
-                    {
-                        case 1:
-                            makeBrick = NGUITools.AddChild(gamePanel, brick_rect);
-                            break;
-                        case 2:
-                            makeBrick = NGUITools.AddChild(gamePanel, brick_tri_1);
-                            break;
-                        case 3:
-                            makeBrick = NGUITools.AddChild(gamePanel, brick_tri_2);
-                            break;
-                        case 4:
-                            makeBrick = NGUITools.AddChild(gamePanel, brick_tri_3);
-                            break;
-                        case 5:
-                            makeBrick = NGUITools.AddChild(gamePanel, brick_tri_4);
-                            break;
-                        default:
-                            if (makeType > 10 && makeType < 20)
-                            {
-                                makeBrick = NGUITools.AddChild(gamePanel, brick_item);
-                            }
-                            else if (makeType > 20 && makeType < 30)
-                            {
-                                makeBrick = NGUITools.AddChild(gamePanel, brick_obj);
-                            }
-                            break;
-                    }
-                    makeBrick.transform.localPosition = new Vector2(startX + (float)l * 65, startY - (float)m * 65);
-                    makeBrick.name = "BRICK_" + l + "," + m;
-                    _makeBrick = makeBrick.GetComponent<BRICK>();
-                    _makeBrick.setHp(maekHp);
-                    _makeBrick.setItem(makeType);
-                    _makeBrick.x = l;
-                    _makeBrick.y = m;
-                    Vars.bricksArr[l, m] = _makeBrick;
-                    bool flag4 = makeType == 11 || makeType == 12 || makeType == 13 || makeType == 14 || makeType == 15 || makeType == 16 || makeType == 25;
-                    if (!flag4)
-                    {
-                        brickArr.Add(makeBrick);
-                    }
-                    makeBrick = null;
-                    _makeBrick = null;
-                }
-            }
-        }
-        checkColor();
-        GC.Collect();
-        Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_gameSet"), 1f);
-        bool flag5 = Vars.checkPlay % 15 == 0;
-        if (flag5)
-        {
-            showReview();
-        }
-        bool flag6 = startLine == 0;
-        if (flag6)
-        {
-            remailLine.SetActive(false);
-        }
-        else
-        {
-            remailLine.SetActive(true);
-            remailLine.GetComponent<UILabel>().text = "LINE : " + startLine;
-        }
-    }
-
-    private void startBgm()
-    {
-    }
-
-    private void makeMoreBlock()
-    {
         for (int i = 0; i < gridX; i++)
         {
-            for (int j = 0; j < 1; j++)
+            for (int j = 0; j < Singleton<Levels>.Instance.showLine; j++)
             {
-                bool flag = Singleton<Levels>.Instance.cubes[i, startLine] > 0;
-                if (flag)
+                if (Singleton<Levels>.Instance.cubes[i, startLine + j] > 0)
                 {
                     makeType = Singleton<Levels>.Instance.cubes[i, startLine + j] / 1000;
                     maekHp = Singleton<Levels>.Instance.cubes[i, startLine + j] % 1000;
@@ -430,7 +344,7 @@ public class GameManager : MonoBehaviour
                             }
                             break;
                     }
-                    makeBrick.transform.localPosition = new Vector2(startX + (float)i * 65, startY - (float)j * 65);
+                    makeBrick.transform.localPosition = new Vector2(startX + i * 65, startY - j * 65);
                     makeBrick.name = "BRICK_" + i + "," + j;
                     _makeBrick = makeBrick.GetComponent<BRICK>();
                     _makeBrick.setHp(maekHp);
@@ -438,8 +352,84 @@ public class GameManager : MonoBehaviour
                     _makeBrick.x = i;
                     _makeBrick.y = j;
                     Vars.bricksArr[i, j] = _makeBrick;
-                    bool flag2 = makeType == 11 || makeType == 12 || makeType == 13 || makeType == 14 || makeType == 15 || makeType == 16 || makeType == 25;
-                    if (!flag2)
+                    if (!(makeType == 11 || makeType == 12 || makeType == 13 || makeType == 14 || makeType == 15 || makeType == 16 || makeType == 25))
+                    {
+                        brickArr.Add(makeBrick);
+                    }
+                    makeBrick = null;
+                    _makeBrick = null;
+                }
+            }
+        }
+        checkColor();
+        GC.Collect();
+        Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_gameSet"), 1f);
+        if (Vars.checkPlay % 15 == 0)
+        {
+            showReview();
+        }
+        if (startLine == 0)
+        {
+            remailLine.SetActive(false);
+        }
+        else
+        {
+            remailLine.SetActive(true);
+            remailLine.GetComponent<UILabel>().text = "LINE : " + startLine;
+        }
+    }
+
+    private void startBgm()
+    {
+    }
+
+    private void makeMoreBlock()
+    {
+        for (int i = 0; i < gridX; i++)
+        {
+            for (int j = 0; j < 1; j++)
+            {
+                if (Singleton<Levels>.Instance.cubes[i, startLine] > 0)
+                {
+                    makeType = Singleton<Levels>.Instance.cubes[i, startLine + j] / 1000;
+                    maekHp = Singleton<Levels>.Instance.cubes[i, startLine + j] % 1000;
+                    switch (makeType)
+                    {
+                        case 1:
+                            makeBrick = NGUITools.AddChild(gamePanel, brick_rect);
+                            break;
+                        case 2:
+                            makeBrick = NGUITools.AddChild(gamePanel, brick_tri_1);
+                            break;
+                        case 3:
+                            makeBrick = NGUITools.AddChild(gamePanel, brick_tri_2);
+                            break;
+                        case 4:
+                            makeBrick = NGUITools.AddChild(gamePanel, brick_tri_3);
+                            break;
+                        case 5:
+                            makeBrick = NGUITools.AddChild(gamePanel, brick_tri_4);
+                            break;
+                        default:
+                            if (makeType > 10 && makeType < 20)
+                            {
+                                makeBrick = NGUITools.AddChild(gamePanel, brick_item);
+                            }
+                            else if (makeType > 20 && makeType < 30)
+                            {
+                                makeBrick = NGUITools.AddChild(gamePanel, brick_obj);
+                            }
+                            break;
+                    }
+                    makeBrick.transform.localPosition = new Vector2(startX + i * 65, startY - j * 65);
+                    makeBrick.name = "BRICK_" + i + "," + j;
+                    _makeBrick = makeBrick.GetComponent<BRICK>();
+                    _makeBrick.setHp(maekHp);
+                    _makeBrick.setItem(makeType);
+                    _makeBrick.x = i;
+                    _makeBrick.y = j;
+                    Vars.bricksArr[i, j] = _makeBrick;
+                    if (!(makeType == 11 || makeType == 12 || makeType == 13 || makeType == 14 || makeType == 15 || makeType == 16 || makeType == 25))
                     {
                         brickArr.Add(makeBrick);
                     }
@@ -450,8 +440,7 @@ public class GameManager : MonoBehaviour
             }
         }
         checkColor();
-        bool flag3 = startLine == 0;
-        if (flag3)
+        if (startLine == 0)
         {
             remailLine.SetActive(false);
         }
@@ -470,68 +459,58 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < brickArr.Count; i++)
         {
             int hp = brickArr[i].GetComponent<BRICK>().hp;
-            bool flag = ColorManager.startNum == 0;
-            if (flag)
+            if (ColorManager.startNum == 0)
             {
                 ColorManager.startNum = hp;
             }
             else
             {
-                bool flag2 = ColorManager.startNum > hp;
-                if (flag2)
+                if (ColorManager.startNum > hp)
                 {
                     ColorManager.startNum = hp;
                 }
             }
-            bool flag3 = ColorManager.endNum == 0;
-            if (flag3)
+            if (ColorManager.endNum == 0)
             {
                 ColorManager.endNum = hp;
             }
             else
             {
-                bool flag4 = ColorManager.endNum < hp;
-                if (flag4)
+                if (ColorManager.endNum < hp)
                 {
                     ColorManager.endNum = hp;
                 }
             }
         }
         ColorManager.makeColor();
-        for (int j = 0; j < brickArr.Count; j++)
+        for (int i = 0; i < brickArr.Count; i++)
         {
-            brickArr[j].GetComponent<BRICK>().setColor();
+            brickArr[i].GetComponent<BRICK>().setColor();
         }
     }
 
     private void Update()
     {
-        bool flag = continueTimer > 0f && !isShop;
-        if (flag)
+        if (continueTimer > 0f && !isShop)
         {
             continueTimer -= Time.deltaTime;
             checkContinueGuage();
         }
-        bool flag2 = Input.GetKeyDown(KeyCode.Escape);
-        if (flag2)
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
-            bool flag3 = isPuchase;
-            if (flag3)
+            if (isPuchase)
             {
                 return;
             }
-            bool flag4 = isShop;
-            if (flag4)
+            if (isShop)
             {
                 closeShop();
             }
             else
             {
-                bool flag5 = gameEnd;
-                if (flag5)
+                if (gameEnd)
                 {
-                    bool flag6 = continueTimer > 0f;
-                    if (flag6)
+                    if (continueTimer > 0f)
                     {
                         continueClose();
                     }
@@ -542,16 +521,14 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    bool flag7 = isReview;
-                    if (flag7)
+                    if (isReview)
                     {
                         isReview = false;
                         reviewPanel.SetActive(false);
                     }
                     else
                     {
-                        bool flag8 = isPause;
-                        if (flag8)
+                        if (isPause)
                         {
                             resume();
                         }
@@ -563,31 +540,24 @@ public class GameManager : MonoBehaviour
                 }
             }
         }
-        bool flag9 = gameEnd;
-        if (!flag9)
+        if (!gameEnd)
         {
-            bool flag10 = isShop;
-            if (!flag10)
+            if (!isShop)
             {
-                bool flag11 = isPuchase;
-                if (!flag11)
+                if (!isPuchase)
                 {
-                    bool flag12 = isPause;
-                    if (!flag12)
+                    if (!isPause)
                     {
-                        bool flag13 = isReview;
-                        if (!flag13)
+                        if (!isReview)
                         {
-                            bool flag14 = Input.GetMouseButtonUp(0);
-                            if (flag14)
+                            if (Input.GetMouseButtonUp(0))
                             {
                                 touchPos.x = Input.mousePosition.x;
                                 touchPos.y = Input.mousePosition.y;
                                 touchMove(touchPos);
                                 touchEnd(touchPos);
                             }
-                            bool mouseButton = Input.GetMouseButton(0);
-                            if (mouseButton)
+                            if (Input.GetMouseButton(0))
                             {
                                 touchPos.x = Input.mousePosition.x;
                                 touchPos.y = Input.mousePosition.y;
@@ -602,30 +572,25 @@ public class GameManager : MonoBehaviour
 
     private void touchMove(Vector2 pos)
     {
-        bool flag = Vars.screenWid > 1f;
-        if (flag)
+        if (Vars.screenWid > 1f)
         {
-            px = (pos.x - Screen.width / 2) * (720f / (float)Screen.width);
+            px = (pos.x - Screen.width / 2) * (720f / Screen.width);
         }
         else
         {
-            px = (pos.x - Screen.width / 2) * (720f * Vars.screenWid / (float)Screen.width);
+            px = (pos.x - Screen.width / 2) * (720f * Vars.screenWid / Screen.width);
         }
-        py = (pos.y - Screen.height / 2) * (1280f / (float)Screen.height);
+        py = (pos.y - Screen.height / 2) * (1280f / Screen.height);
         point.transform.localPosition = new Vector2(px, py);
-        bool flag2 = !isShot;
-        if (flag2)
+        if (!isShot)
         {
-            bool flag3 = point.transform.localPosition.y > ballPos.transform.localPosition.y;
-            if (flag3)
+            if (point.transform.localPosition.y > ballPos.transform.localPosition.y)
             {
-                bool flag4 = point.transform.localPosition.y < 370f;
-                if (flag4)
+                if (point.transform.localPosition.y < 370f)
                 {
-                    shotAngle = 57.29578f * Mathf.Atan2(py - ballPos.transform.localPosition.y, px - ballPos.transform.localPosition.x);
+                    shotAngle = Mathf.Rad2Deg * Mathf.Atan2(py - ballPos.transform.localPosition.y, px - ballPos.transform.localPosition.x);
                     shotAngle = Mathf.Clamp(shotAngle, 7f, 173f);
-                    bool flag5 = aaa != 0f;
-                    if (flag5)
+                    if (aaa != 0f)
                     {
                         shotAngle = aaa;
                     }
@@ -638,12 +603,10 @@ public class GameManager : MonoBehaviour
 
     private void touchEnd(Vector2 pos)
     {
-        py = (pos.y - Screen.height / 2) * (1280f / (float)Screen.height);
-        bool flag = point.transform.localPosition.y > ballPos.transform.localPosition.y;
-        if (flag)
+        py = (pos.y - Screen.height / 2) * (1280f / Screen.height);
+        if (point.transform.localPosition.y > ballPos.transform.localPosition.y)
         {
-            bool flag2 = point.transform.localPosition.y < 370f;
-            if (flag2)
+            if (point.transform.localPosition.y < 370f)
             {
                 shotBall();
             }
@@ -652,8 +615,7 @@ public class GameManager : MonoBehaviour
 
     private void shotBall()
     {
-        bool flag = isShot;
-        if (!flag)
+        if (!isShot)
         {
             isShot = true;
             guide.checkHide();
@@ -689,8 +651,7 @@ public class GameManager : MonoBehaviour
             makeBall.GetComponent<BallScript>().setVelocity(shotAngle);
             ballList.Add(makeBall.GetComponent<BallScript>());
             ballCountTxt.text = "x" + (curBallCount - (i + 1)).ToString();
-            bool flag = Vars.power == 2;
-            if (flag)
+            if (Vars.power == 2)
             {
                 makeBall.GetComponent<UISprite>().color = Color.red;
             }
@@ -710,22 +671,19 @@ public class GameManager : MonoBehaviour
 
     private void showSpeedUp()
     {
-        bool flag = speedUpTime == 2;
-        if (!flag)
+        if (speedUpTime != 2)
         {
             speedUp.GetComponent<UISprite>().enabled = true;
             speedUp.GetComponent<Animation>().Play("SpeedUp");
             speedUpTime++;
-            bool flag2 = speedUpTime == 1;
-            if (flag2)
+            if (speedUpTime == 1)
             {
                 Time.timeScale = Vars.firstSpeedUpTimeScale;
                 Invoke("showSpeedUp", 4f * Time.timeScale);
             }
             else
             {
-                bool flag3 = speedUpTime == 2;
-                if (flag3)
+                if (speedUpTime == 2)
                 {
                     Time.timeScale = Vars.secondSpeedUTimeScale;
                 }
@@ -736,8 +694,7 @@ public class GameManager : MonoBehaviour
     private void resetShot()
     {
         Time.timeScale = Vars.startTimeScale;
-        bool flag = !isClear;
-        if (flag)
+        if (!isClear)
         {
             btnShow(item_powerUp);
             btnShow(item_hpDown);
@@ -745,16 +702,14 @@ public class GameManager : MonoBehaviour
         }
         btnHide(callBallBtn);
         btnHide(undoBtn);
-        bool flag2 = isPowerUp;
-        if (flag2)
+        if (isPowerUp)
         {
             isPowerUp = false;
             Vars.power = 1;
             item_powerUp.GetComponent<UISprite>().alpha = 1f;
             ballPos.GetComponent<UISprite>().color = ColorManager.ballColor[Vars.colorNum];
         }
-        bool flag3 = isAdd30;
-        if (flag3)
+        if (isAdd30)
         {
             isAdd30 = false;
             curBallCount -= 30;
@@ -765,11 +720,10 @@ public class GameManager : MonoBehaviour
         resetBallCount.enabled = false;
         ballPos.transform.localPosition = new Vector2(firstBall.transform.localPosition.x, -496f);
         ballCountTxt.text = "x" + curBallCount;
-        bool flag4 = false;
+        bool isDanger = false;
         danger.SetActive(false);
         firstBall.SendMessage("remove");
-        bool flag5 = isClear;
-        if (flag5)
+        if (isClear)
         {
             StartCoroutine(stageClear());
         }
@@ -779,44 +733,36 @@ public class GameManager : MonoBehaviour
             {
                 for (int row = 13; row >= 0; row--)
                 {
-                    bool flag6 = Vars.bricksArr[i, row] != null;
-                    if (flag6)
+                    if (Vars.bricksArr[i, row] != null)
                     {
-                        bool flag7 = Vars.bricksArr[i, row].type == 22 || Vars.bricksArr[i, row].type == 26;
-                        if (flag7)
+                        if (Vars.bricksArr[i, row].type == 22 || Vars.bricksArr[i, row].type == 26)
                         {
                             Vars.bricksArr[i, row].setOpen();
                         }
-                        bool isUsed = Vars.bricksArr[i, row].isUsed;
-                        if (isUsed)
+                        if (Vars.bricksArr[i, row].isUsed)
                         {
                             removeItem(Vars.bricksArr[i, row].gameObject);
                             Vars.bricksArr[i, row] = null;
                         }
                         else
                         {
-                            bool flag8 = Vars.bricksArr[i, row + 1] == null;
-                            if (flag8)
+                            if (Vars.bricksArr[i, row + 1] == null)
                             {
-                                bool flag9 = Vars.bricksArr[i, row].type == 24 || Vars.bricksArr[i, row].type == 25 || Vars.bricksArr[i, row].type == 26;
-                                if (flag9)
+                                if (Vars.bricksArr[i, row].type == 24 || Vars.bricksArr[i, row].type == 25 || Vars.bricksArr[i, row].type == 26)
                                 {
                                     continue;
                                 }
-                                bool flag10 = Vars.bricksArr[i, row].y == 10;
-                                if (flag10)
+                                if (Vars.bricksArr[i, row].y == 10)
                                 {
-                                    flag4 = true;
+                                    isDanger = true;
                                 }
                                 Vars.bricksArr[i, row].move();
                                 Vars.bricksArr[i, row + 1] = Vars.bricksArr[i, row];
                                 Vars.bricksArr[i, row + 1].y++;
                                 Vars.bricksArr[i, row] = null;
-                                bool flag11 = Vars.bricksArr[i, row + 1].y == 12;
-                                if (flag11)
+                                if (Vars.bricksArr[i, row + 1].y == 12)
                                 {
-                                    bool flag12 = Vars.bricksArr[i, row + 1].type > 10 && Vars.bricksArr[i, row + 1].type < 20;
-                                    if (flag12)
+                                    if (Vars.bricksArr[i, row + 1].type > 10 && Vars.bricksArr[i, row + 1].type < 20)
                                     {
                                         Destroy(Vars.bricksArr[i, row + 1].gameObject);
                                         Vars.bricksArr[i, row + 1] = null;
@@ -832,18 +778,16 @@ public class GameManager : MonoBehaviour
                 }
             }
         }
-        bool flag13 = flag4;
-        if (flag13)
+        if (isDanger)
         {
             danger.SetActive(true);
         }
-        for (int j = 0; j < addBallList.Count; j++)
+        for (int i = 0; i < addBallList.Count; i++)
         {
-            bool flag14 = isClear;
-            if (!flag14)
+            if (!isClear)
             {
                 Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_shotSet"), 0.2f);
-                addBallList[j].SendMessage("getMove", ballPos.transform.localPosition);
+                addBallList[i].SendMessage("getMove", ballPos.transform.localPosition);
             }
         }
         Invoke("moveBricks", 0.5f * Time.timeScale);
@@ -853,8 +797,7 @@ public class GameManager : MonoBehaviour
     private void moveBricks()
     {
         isShot = false;
-        bool flag = startLine > 0;
-        if (flag)
+        if (startLine > 0)
         {
             startLine--;
             makeMoreBlock();
@@ -869,8 +812,7 @@ public class GameManager : MonoBehaviour
     {
         removeBallCount++;
         ballList.Remove(ballObj.GetComponent<BallScript>());
-        bool flag = firstBall == null;
-        if (flag)
+        if (firstBall == null)
         {
             resetBallCount.enabled = true;
             resetBallCount.transform.localPosition = new Vector3(ballObj.transform.localPosition.x, resetBallCount.transform.localPosition.y, 0f);
@@ -881,8 +823,7 @@ public class GameManager : MonoBehaviour
             ballObj.GetComponent<BallScript>().move(firstBall.transform.localPosition);
         }
         resetBallCount.text = "x" + removeBallCount;
-        bool flag2 = removeBallCount == isShotCount && shotRoutine == null;
-        if (flag2)
+        if (removeBallCount == isShotCount && shotRoutine == null)
         {
             CancelInvoke();
             Invoke("resetShot", 0.3f * Time.timeScale);
@@ -891,8 +832,7 @@ public class GameManager : MonoBehaviour
 
     public void inHole(GameObject ballObj)
     {
-        bool flag = firstBall == null;
-        if (flag)
+        if (firstBall == null)
         {
             ballObj.transform.localPosition = ballPos.transform.localPosition;
         }
@@ -910,8 +850,7 @@ public class GameManager : MonoBehaviour
         GameObject effect = NGUITools.AddChild(gamePanel, popEffect[Vars.colorNum]);
         effect.transform.localPosition = obj.transform.localPosition;
         brickArr.Remove(obj);
-        bool flag = brickArr.Count == 0 && startLine == 0;
-        if (flag)
+        if (brickArr.Count == 0 && startLine == 0)
         {
             isClear = true;
         }
@@ -932,20 +871,17 @@ public class GameManager : MonoBehaviour
 
     public void callBall()
     {
-        bool flag = !isShot;
-        if (!flag)
+        if (isShot)
         {
             Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_call"), 1f);
-            bool flag2 = shotRoutine != null;
-            if (flag2)
+            if (shotRoutine != null)
             {
                 StopCoroutine(shotRoutine);
                 shotRoutine = null;
             }
             for (int i = 0; i < ballList.Count; i++)
             {
-                bool flag3 = firstBall != null;
-                if (flag3)
+                if (firstBall != null)
                 {
                     ballList[i].callHome(firstBall.transform.localPosition);
                 }
@@ -962,7 +898,7 @@ public class GameManager : MonoBehaviour
         GameObject addObj = NGUITools.AddChild(gamePanel, addBallPrefab);
         addObj.transform.localPosition = obj.transform.localPosition;
         addBallList.Add(addObj);
-        adballNum++;
+        addBallNum++;
     }
 
     public void ballAdd()
@@ -975,8 +911,7 @@ public class GameManager : MonoBehaviour
     {
         for (int i = 0; i < gridX; i++)
         {
-            bool flag = Vars.bricksArr[i, y] != null;
-            if (flag)
+            if (Vars.bricksArr[i, y] != null)
             {
                 Vars.bricksArr[i, y].remove(1);
             }
@@ -987,8 +922,7 @@ public class GameManager : MonoBehaviour
     {
         for (int i = 0; i < gridY; i++)
         {
-            bool flag = Vars.bricksArr[x, i] != null;
-            if (flag)
+            if (Vars.bricksArr[x, i] != null)
             {
                 Vars.bricksArr[x, i].remove(1);
             }
@@ -997,214 +931,175 @@ public class GameManager : MonoBehaviour
 
     public void bomb(int x, int y)
     {
-        List<BRICK> list = new List<BRICK>();
-        bool flag = x == 0;
-        if (flag)
+        List<BRICK> bombBrick = new List<BRICK>();
+        if (x == 0)
         {
-            bool flag2 = y == 0;
-            if (flag2)
+            if (y == 0)
             {
-                bool flag3 = Vars.bricksArr[x, y + 1];
-                if (flag3)
+                if (Vars.bricksArr[x, y + 1])
                 {
-                    list.Add(Vars.bricksArr[x, y + 1]);
+                    bombBrick.Add(Vars.bricksArr[x, y + 1]);
                 }
-                bool flag4 = Vars.bricksArr[x + 1, y];
-                if (flag4)
+                if (Vars.bricksArr[x + 1, y])
                 {
-                    list.Add(Vars.bricksArr[x + 1, y]);
+                    bombBrick.Add(Vars.bricksArr[x + 1, y]);
                 }
-                bool flag5 = Vars.bricksArr[x + 1, y + 1];
-                if (flag5)
+                if (Vars.bricksArr[x + 1, y + 1])
                 {
-                    list.Add(Vars.bricksArr[x + 1, y + 1]);
+                    bombBrick.Add(Vars.bricksArr[x + 1, y + 1]);
                 }
             }
             else
             {
-                bool flag6 = Vars.bricksArr[x, y - 1];
-                if (flag6)
+                if (Vars.bricksArr[x, y - 1])
                 {
-                    list.Add(Vars.bricksArr[x, y - 1]);
+                    bombBrick.Add(Vars.bricksArr[x, y - 1]);
                 }
-                bool flag7 = Vars.bricksArr[x, y + 1];
-                if (flag7)
+                if (Vars.bricksArr[x, y + 1])
                 {
-                    list.Add(Vars.bricksArr[x, y + 1]);
+                    bombBrick.Add(Vars.bricksArr[x, y + 1]);
                 }
-                bool flag8 = Vars.bricksArr[x + 1, y - 1];
-                if (flag8)
+                if (Vars.bricksArr[x + 1, y - 1])
                 {
-                    list.Add(Vars.bricksArr[x + 1, y - 1]);
+                    bombBrick.Add(Vars.bricksArr[x + 1, y - 1]);
                 }
-                bool flag9 = Vars.bricksArr[x + 1, y];
-                if (flag9)
+                if (Vars.bricksArr[x + 1, y])
                 {
-                    list.Add(Vars.bricksArr[x + 1, y]);
+                    bombBrick.Add(Vars.bricksArr[x + 1, y]);
                 }
-                bool flag10 = Vars.bricksArr[x + 1, y + 1];
-                if (flag10)
+                if (Vars.bricksArr[x + 1, y + 1])
                 {
-                    list.Add(Vars.bricksArr[x + 1, y + 1]);
+                    bombBrick.Add(Vars.bricksArr[x + 1, y + 1]);
                 }
             }
         }
         else
         {
-            bool flag11 = x == 10;
-            if (flag11)
+            if (x == 10)
             {
-                bool flag12 = y == 0;
-                if (flag12)
+                if (y == 0)
                 {
-                    bool flag13 = Vars.bricksArr[x, y + 1];
-                    if (flag13)
+                    if (Vars.bricksArr[x, y + 1])
                     {
-                        list.Add(Vars.bricksArr[x, y + 1]);
+                        bombBrick.Add(Vars.bricksArr[x, y + 1]);
                     }
-                    bool flag14 = Vars.bricksArr[x - 1, y];
-                    if (flag14)
+                    if (Vars.bricksArr[x - 1, y])
                     {
-                        list.Add(Vars.bricksArr[x - 1, y]);
+                        bombBrick.Add(Vars.bricksArr[x - 1, y]);
                     }
-                    bool flag15 = Vars.bricksArr[x - 1, y + 1];
-                    if (flag15)
+                    if (Vars.bricksArr[x - 1, y + 1])
                     {
-                        list.Add(Vars.bricksArr[x - 1, y + 1]);
+                        bombBrick.Add(Vars.bricksArr[x - 1, y + 1]);
                     }
                 }
                 else
                 {
-                    bool flag16 = Vars.bricksArr[x, y - 1];
-                    if (flag16)
+                    if (Vars.bricksArr[x, y - 1])
                     {
-                        list.Add(Vars.bricksArr[x, y - 1]);
+                        bombBrick.Add(Vars.bricksArr[x, y - 1]);
                     }
-                    bool flag17 = Vars.bricksArr[x, y + 1];
-                    if (flag17)
+                    if (Vars.bricksArr[x, y + 1])
                     {
-                        list.Add(Vars.bricksArr[x, y + 1]);
+                        bombBrick.Add(Vars.bricksArr[x, y + 1]);
                     }
-                    bool flag18 = Vars.bricksArr[x - 1, y - 1];
-                    if (flag18)
+                    if (Vars.bricksArr[x - 1, y - 1])
                     {
-                        list.Add(Vars.bricksArr[x - 1, y - 1]);
+                        bombBrick.Add(Vars.bricksArr[x - 1, y - 1]);
                     }
-                    bool flag19 = Vars.bricksArr[x - 1, y];
-                    if (flag19)
+                    if (Vars.bricksArr[x - 1, y])
                     {
-                        list.Add(Vars.bricksArr[x - 1, y]);
+                        bombBrick.Add(Vars.bricksArr[x - 1, y]);
                     }
-                    bool flag20 = Vars.bricksArr[x - 1, y + 1];
-                    if (flag20)
+                    if (Vars.bricksArr[x - 1, y + 1])
                     {
-                        list.Add(Vars.bricksArr[x - 1, y + 1]);
+                        bombBrick.Add(Vars.bricksArr[x - 1, y + 1]);
                     }
                 }
             }
             else
             {
-                bool flag21 = y == 0;
-                if (flag21)
+                if (y == 0)
                 {
-                    bool flag22 = Vars.bricksArr[x - 1, y];
-                    if (flag22)
+                    if (Vars.bricksArr[x - 1, y])
                     {
-                        list.Add(Vars.bricksArr[x - 1, y]);
+                        bombBrick.Add(Vars.bricksArr[x - 1, y]);
                     }
-                    bool flag23 = Vars.bricksArr[x - 1, y + 1];
-                    if (flag23)
+                    if (Vars.bricksArr[x - 1, y + 1])
                     {
-                        list.Add(Vars.bricksArr[x - 1, y + 1]);
+                        bombBrick.Add(Vars.bricksArr[x - 1, y + 1]);
                     }
-                    bool flag24 = Vars.bricksArr[x, y];
-                    if (flag24)
+                    if (Vars.bricksArr[x, y])
                     {
-                        list.Add(Vars.bricksArr[x, y]);
+                        bombBrick.Add(Vars.bricksArr[x, y]);
                     }
-                    bool flag25 = Vars.bricksArr[x, y + 1];
-                    if (flag25)
+                    if (Vars.bricksArr[x, y + 1])
                     {
-                        list.Add(Vars.bricksArr[x, y + 1]);
+                        bombBrick.Add(Vars.bricksArr[x, y + 1]);
                     }
-                    bool flag26 = Vars.bricksArr[x + 1, y];
-                    if (flag26)
+                    if (Vars.bricksArr[x + 1, y])
                     {
-                        list.Add(Vars.bricksArr[x + 1, y]);
+                        bombBrick.Add(Vars.bricksArr[x + 1, y]);
                     }
-                    bool flag27 = Vars.bricksArr[x + 1, y + 1];
-                    if (flag27)
+                    if (Vars.bricksArr[x + 1, y + 1])
                     {
-                        list.Add(Vars.bricksArr[x + 1, y + 1]);
+                        bombBrick.Add(Vars.bricksArr[x + 1, y + 1]);
                     }
                 }
                 else
                 {
-                    bool flag28 = Vars.bricksArr[x - 1, y - 1];
-                    if (flag28)
+                    if (Vars.bricksArr[x - 1, y - 1])
                     {
-                        list.Add(Vars.bricksArr[x - 1, y - 1]);
+                        bombBrick.Add(Vars.bricksArr[x - 1, y - 1]);
                     }
-                    bool flag29 = Vars.bricksArr[x - 1, y];
-                    if (flag29)
+                    if (Vars.bricksArr[x - 1, y])
                     {
-                        list.Add(Vars.bricksArr[x - 1, y]);
+                        bombBrick.Add(Vars.bricksArr[x - 1, y]);
                     }
-                    bool flag30 = Vars.bricksArr[x - 1, y + 1];
-                    if (flag30)
+                    if (Vars.bricksArr[x - 1, y + 1])
                     {
-                        list.Add(Vars.bricksArr[x - 1, y + 1]);
+                        bombBrick.Add(Vars.bricksArr[x - 1, y + 1]);
                     }
-                    bool flag31 = Vars.bricksArr[x, y - 1];
-                    if (flag31)
+                    if (Vars.bricksArr[x, y - 1])
                     {
-                        list.Add(Vars.bricksArr[x, y - 1]);
+                        bombBrick.Add(Vars.bricksArr[x, y - 1]);
                     }
-                    bool flag32 = Vars.bricksArr[x, y];
-                    if (flag32)
+                    if (Vars.bricksArr[x, y])
                     {
-                        list.Add(Vars.bricksArr[x, y]);
+                        bombBrick.Add(Vars.bricksArr[x, y]);
                     }
-                    bool flag33 = Vars.bricksArr[x, y + 1];
-                    if (flag33)
+                    if (Vars.bricksArr[x, y + 1])
                     {
-                        list.Add(Vars.bricksArr[x, y + 1]);
+                        bombBrick.Add(Vars.bricksArr[x, y + 1]);
                     }
-                    bool flag34 = Vars.bricksArr[x + 1, y - 1];
-                    if (flag34)
+                    if (Vars.bricksArr[x + 1, y - 1])
                     {
-                        list.Add(Vars.bricksArr[x + 1, y - 1]);
+                        bombBrick.Add(Vars.bricksArr[x + 1, y - 1]);
                     }
-                    bool flag35 = Vars.bricksArr[x + 1, y];
-                    if (flag35)
+                    if (Vars.bricksArr[x + 1, y])
                     {
-                        list.Add(Vars.bricksArr[x + 1, y]);
+                        bombBrick.Add(Vars.bricksArr[x + 1, y]);
                     }
-                    bool flag36 = Vars.bricksArr[x + 1, y + 1];
-                    if (flag36)
+                    if (Vars.bricksArr[x + 1, y + 1])
                     {
-                        list.Add(Vars.bricksArr[x + 1, y + 1]);
+                        bombBrick.Add(Vars.bricksArr[x + 1, y + 1]);
                     }
                 }
             }
         }
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < bombBrick.Count; i++)
         {
-            list[i].remove(1);
+            bombBrick[i].remove(1);
         }
     }
 
     private void powerUp(GameObject obj)
     {
-        bool flag = isShot;
-        if (!flag)
+        if (!isShot)
         {
             Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_btn"), 1f);
-            bool flag2 = isPowerUp;
-            if (!flag2)
+            if (!isPowerUp)
             {
-                bool flag3 = Vars.powerUp > 0;
-                if (flag3)
+                if (Vars.powerUp > 0)
                 {
                     Vars.powerUp--;
                     PlayerPrefs.SetInt("powerUp", Vars.powerUp);
@@ -1212,8 +1107,7 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    bool flag4 = Vars.coin >= 100;
-                    if (flag4)
+                    if (Vars.coin >= 100)
                     {
                         Vars.coin -= 100;
                         PlayerPrefs.SetInt("coin", Vars.coin);
@@ -1238,12 +1132,10 @@ public class GameManager : MonoBehaviour
 
     private void hpDown()
     {
-        bool flag = isShot;
-        if (!flag)
+        if (!isShot)
         {
             Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_btn"), 1f);
-            bool flag2 = Vars.hpDown > 0;
-            if (flag2)
+            if (Vars.hpDown > 0)
             {
                 Vars.hpDown--;
                 PlayerPrefs.SetInt("hpDown", Vars.hpDown);
@@ -1251,8 +1143,7 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                bool flag3 = Vars.coin >= 100;
-                if (flag3)
+                if (Vars.coin >= 100)
                 {
                     Vars.coin -= 100;
                     PlayerPrefs.SetInt("coin", Vars.coin);
@@ -1266,30 +1157,27 @@ public class GameManager : MonoBehaviour
             }
             NGUITools.AddChild(framePanel, hpDownEffect);
             int count = brickArr.Count;
-            List<GameObject> list = new List<GameObject>();
+            List<GameObject> hpDownRemoveArr = new List<GameObject>();
             for (int i = 0; i < count; i++)
             {
                 int damage = brickArr[i].GetComponent<BRICK>().hp / 3;
-                bool flag4 = damage < 3;
-                if (flag4)
+                if (damage < 3)
                 {
                     damage = 3;
                 }
                 brickArr[i].GetComponent<BRICK>().hp -= damage;
                 brickArr[i].GetComponent<BRICK>().hpTxt.text = brickArr[i].GetComponent<BRICK>().hp.ToString();
                 brickArr[i].GetComponent<BRICK>().setColor();
-                bool flag5 = brickArr[i].GetComponent<BRICK>().hp <= 0;
-                if (flag5)
+                if (brickArr[i].GetComponent<BRICK>().hp <= 0)
                 {
-                    list.Add(brickArr[i]);
+                    hpDownRemoveArr.Add(brickArr[i]);
                 }
             }
-            foreach (GameObject obj in list)
+            foreach (GameObject obj in hpDownRemoveArr)
             {
                 removeBrick(obj);
             }
-            bool flag6 = brickArr.Count == 0 && startLine == 0;
-            if (flag6)
+            if (brickArr.Count == 0 && startLine == 0)
             {
                 isClear = true;
                 StartCoroutine(stageClear());
@@ -1301,15 +1189,12 @@ public class GameManager : MonoBehaviour
 
     private void add30(GameObject obj)
     {
-        bool flag = isShot;
-        if (!flag)
+        if (!isShot)
         {
             Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_btn"), 1f);
-            bool flag2 = isAdd30;
-            if (!flag2)
+            if (!isAdd30)
             {
-                bool flag3 = Vars.addBall > 0;
-                if (flag3)
+                if (Vars.addBall > 0)
                 {
                     Vars.addBall--;
                     PlayerPrefs.SetInt("addBall", Vars.addBall);
@@ -1317,8 +1202,7 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    bool flag4 = Vars.coin >= 100;
-                    if (flag4)
+                    if (Vars.coin >= 100)
                     {
                         Vars.coin -= 100;
                         PlayerPrefs.SetInt("coin", Vars.coin);
@@ -1349,17 +1233,14 @@ public class GameManager : MonoBehaviour
         {
             for (int j = 0; j < gridY; j++)
             {
-                bool flag = Vars.bricksArr[i, j] != null;
-                if (flag)
+                if (Vars.bricksArr[i, j] != null)
                 {
                     int type = Vars.bricksArr[i, j].type;
-                    bool flag2 = type == 22 && Vars.bricksArr[i, j].isOpen;
-                    if (flag2)
+                    if (type == 22 && Vars.bricksArr[i, j].isOpen)
                     {
                         type = 23;
                     }
-                    bool flag3 = type == 26 && Vars.bricksArr[i, j].isOpen;
-                    if (flag3)
+                    if (type == 26 && Vars.bricksArr[i, j].isOpen)
                     {
                         type = 27;
                     }
@@ -1375,11 +1256,9 @@ public class GameManager : MonoBehaviour
 
     private void undo()
     {
-        bool flag = !isShot;
-        if (!flag)
+        if (isShot)
         {
-            bool flag2 = Vars.undo > 0;
-            if (flag2)
+            if (Vars.undo > 0)
             {
                 Vars.undo--;
                 PlayerPrefs.SetInt("undo", Vars.undo);
@@ -1388,8 +1267,7 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                bool flag3 = Vars.coin >= 100;
-                if (flag3)
+                if (Vars.coin >= 100)
                 {
                     Vars.coin -= 100;
                     PlayerPrefs.SetInt("coin", Vars.coin);
@@ -1405,8 +1283,7 @@ public class GameManager : MonoBehaviour
                 }
             }
             Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_call"), 1f);
-            bool flag4 = shotRoutine != null;
-            if (flag4)
+            if (shotRoutine != null)
             {
                 StopCoroutine(shotRoutine);
                 shotRoutine = null;
@@ -1427,32 +1304,31 @@ public class GameManager : MonoBehaviour
             ballPos.transform.localPosition = makeBallPos;
             ballCountTxt.text = "x" + curBallCount;
             danger.SetActive(false);
-            for (int k = 0; k < addBallList.Count; k++)
+            for (int i = 0; i < addBallList.Count; i++)
             {
-                Destroy(addBallList[k]);
+                Destroy(addBallList[i]);
             }
-            foreach (Transform v in gamePanel.transform)
+            foreach (Transform child in gamePanel.transform)
             {
-                Destroy(v.gameObject);
+                Destroy(child.gameObject);
             }
             brickArr = new List<GameObject>();
             Vars.bricksArr = new BRICK[gridX, gridY];
-            for (int j = 0; j < gridX; j++)
+            for (int i = 0; i < gridX; i++)
             {
-                for (int l = 0; l < gridY; l++)
+                for (int j = 0; j < gridY; j++)
                 {
-                    Vars.bricksArr[j, l] = null;
+                    Vars.bricksArr[i, j] = null;
                 }
             }
-            for (int m = 0; m < gridX; m++)
+            for (int i = 0; i < gridX; i++)
             {
-                for (int n = 0; n < gridY; n++)
+                for (int j = 0; j < gridY; j++)
                 {
-                    bool flag8 = UNDO_DATA.undoBrick[m, n] > 0;
-                    if (flag8)
+                    if (UNDO_DATA.undoBrick[i, j] > 0)
                     {
-                        makeType = UNDO_DATA.undoBrick[m, n] / 1000;
-                        maekHp = UNDO_DATA.undoBrick[m, n] % 1000;
+                        makeType = UNDO_DATA.undoBrick[i, j] / 1000;
+                        maekHp = UNDO_DATA.undoBrick[i, j] % 1000;
                         switch (makeType)
                         {
                             case 1:
@@ -1481,16 +1357,15 @@ public class GameManager : MonoBehaviour
                                 }
                                 break;
                         }
-                        makeBrick.transform.localPosition = new Vector2(startX + (float)m * 65, startY - (float)n * 65);
-                        makeBrick.name = "BRICK_" + m + "," + n;
+                        makeBrick.transform.localPosition = new Vector2(startX + i * 65, startY - j * 65);
+                        makeBrick.name = "BRICK_" + i + "," + j;
                         _makeBrick = makeBrick.GetComponent<BRICK>();
                         _makeBrick.setHp(maekHp);
                         _makeBrick.setItem(makeType);
-                        _makeBrick.x = m;
-                        _makeBrick.y = n;
-                        Vars.bricksArr[m, n] = _makeBrick;
-                        bool flag9 = makeType == 11 || makeType == 12 || makeType == 13 || makeType == 14 || makeType == 15 || makeType == 16 || makeType == 25;
-                        if (!flag9)
+                        _makeBrick.x = i;
+                        _makeBrick.y = j;
+                        Vars.bricksArr[i, j] = _makeBrick;
+                        if (!(makeType == 11 || makeType == 12 || makeType == 13 || makeType == 14 || makeType == 15 || makeType == 16 || makeType == 25))
                         {
                             brickArr.Add(makeBrick);
                         }
@@ -1508,8 +1383,7 @@ public class GameManager : MonoBehaviour
     private void btnHide(GameObject btn)
     {
         btn.transform.localPosition = new Vector3(btn.transform.localPosition.x, -576f, 0f);
-        bool flag = btn.GetComponent<TweenPosition>();
-        if (flag)
+        if (btn.GetComponent<TweenPosition>())
         {
             Destroy(btn.GetComponent<TweenPosition>());
         }
@@ -1523,8 +1397,7 @@ public class GameManager : MonoBehaviour
     private void btnShow(GameObject btn)
     {
         btn.transform.localPosition = new Vector3(btn.transform.localPosition.x, -876f, 0f);
-        bool flag = btn.GetComponent<TweenPosition>();
-        if (flag)
+        if (btn.GetComponent<TweenPosition>())
         {
             Destroy(btn.GetComponent<TweenPosition>());
         }
@@ -1537,8 +1410,7 @@ public class GameManager : MonoBehaviour
 
     private void gameOver()
     {
-        bool flag = gameEnd;
-        if (!flag)
+        if (!gameEnd)
         {
             Time.timeScale = Vars.startTimeScale;
             gameEnd = true;
@@ -1567,8 +1439,7 @@ public class GameManager : MonoBehaviour
     {
         Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_btn"), 1f);
         int cost = 100 + continueTime * 100;
-        bool flag = Vars.coin >= cost;
-        if (flag)
+        if (Vars.coin >= cost)
         {
             Vars.coin -= cost;
             PlayerPrefs.SetInt("coin", Vars.coin);
@@ -1587,8 +1458,7 @@ public class GameManager : MonoBehaviour
     private void checkContinueGuage()
     {
         continueGauge.fillAmount = continueTimer / 7f;
-        bool flag = continueTimer <= 0f;
-        if (flag)
+        if (continueTimer <= 0f)
         {
             continueClose();
         }
@@ -1608,22 +1478,20 @@ public class GameManager : MonoBehaviour
         gameResultTxt.enabled = true;
         localImgs[14].enabled = true;
         int w = localImgs[14].width + gameResultTxt.width;
-        localImgs[14].transform.localPosition = new Vector3((float)(-(w / 2)), -50f, 0f);
-        gameResultTxt.transform.localPosition = localImgs[14].transform.localPosition + new Vector3((float)(localImgs[14].width + 5), 0f, 0f);
+        localImgs[14].transform.localPosition = new Vector3(-(w / 2), -50f, 0f);
+        gameResultTxt.transform.localPosition = localImgs[14].transform.localPosition + new Vector3(localImgs[14].width + 5, 0f, 0f);
         result_star.SetActive(false);
         result_fail.SetActive(true);
         result_continue.SetActive(false);
         Singleton<AdMobManager>.Instance.bannerShow_2();
         SA.Common.Pattern.Singleton<AndroidGoogleAnalytics>.Instance.SendEvent("STAGE RESULT", Vars.selectStage.ToString(), "FAILED ", 1L);
-        bool flag = firstFailedStageNum == 0;
-        if (flag)
+        if (firstFailedStageNum == 0)
         {
             firstFailedStageNum = Vars.selectStage;
         }
         else
         {
-            bool flag2 = secondFailedStageNum == 0;
-            if (flag2)
+            if (secondFailedStageNum == 0)
             {
                 secondFailedStageNum = Vars.selectStage;
             }
@@ -1639,34 +1507,31 @@ public class GameManager : MonoBehaviour
         List<GameObject> continueRemoveArr = new List<GameObject>();
         for (int i = 0; i < brickArr.Count; i++)
         {
-            bool flag = brickArr[i].GetComponent<BRICK>().y >= 10;
-            if (flag)
+            if (brickArr[i].GetComponent<BRICK>().y >= 10)
             {
                 continueRemoveArr.Add(brickArr[i]);
                 BRICK brick = brickArr[i].GetComponent<BRICK>();
                 Vars.bricksArr[brick.x, brick.y] = null;
             }
         }
-        for (int j = 0; j < gridX; j++)
+        for (int i = 0; i < gridX; i++)
         {
-            for (int k = 10; k < gridY; k++)
+            for (int j = 10; j < gridY; j++)
             {
-                bool flag3 = Vars.bricksArr[j, k] != null;
-                if (flag3)
+                if (Vars.bricksArr[i, j] != null)
                 {
-                    Destroy(Vars.bricksArr[j, k].gameObject);
-                    Vars.bricksArr[j, k] = null;
+                    Destroy(Vars.bricksArr[i, j].gameObject);
+                    Vars.bricksArr[i, j] = null;
                 }
             }
         }
-        for (int l = 0; l < continueRemoveArr.Count; l++)
+        for (int i = 0; i < continueRemoveArr.Count; i++)
         {
             GameObject effect = NGUITools.AddChild(gamePanel, popEffect[Vars.colorNum]);
-            effect.transform.localPosition = continueRemoveArr[l].transform.localPosition;
-            brickArr.Remove(continueRemoveArr[l]);
-            Destroy(continueRemoveArr[l]);
-            bool flag4 = brickArr.Count == 0 && startLine == 0;
-            if (flag4)
+            effect.transform.localPosition = continueRemoveArr[i].transform.localPosition;
+            brickArr.Remove(continueRemoveArr[i]);
+            Destroy(continueRemoveArr[i]);
+            if (brickArr.Count == 0 && startLine == 0)
             {
                 isClear = true;
                 StartCoroutine(stageClear());
@@ -1708,18 +1573,16 @@ public class GameManager : MonoBehaviour
         gameResultTxt.enabled = true;
         localImgs[14].enabled = true;
         int length = localImgs[14].width + gameResultTxt.width;
-        localImgs[14].transform.localPosition = new Vector3((float)(-(length / 2)), -50f, 0f);
-        gameResultTxt.transform.localPosition = localImgs[14].transform.localPosition + new Vector3((float)(localImgs[14].width + 5), 0f, 0f);
+        localImgs[14].transform.localPosition = new Vector3(-(length / 2), -50f, 0f);
+        gameResultTxt.transform.localPosition = localImgs[14].transform.localPosition + new Vector3(localImgs[14].width + 5, 0f, 0f);
         Time.timeScale = Vars.startTimeScale;
         gameEnd = true;
         ballPos.transform.localPosition = new Vector2(ballPos.transform.localPosition.x, 2000f);
         isShot = true;
         yield return new WaitForSeconds(0.1f * Time.timeScale);
-        bool flag = Vars.selectStage == 10 || Vars.selectStage == 30 || Vars.selectStage == 100 || Vars.selectStage == 150 || Vars.selectStage == 200;
-        if (flag)
+        if (Vars.selectStage == 10 || Vars.selectStage == 30 || Vars.selectStage == 100 || Vars.selectStage == 150 || Vars.selectStage == 200)
         {
-            bool flag2 = Vars.starArr[Vars.selectStage - 1] == 0;
-            if (flag2)
+            if (Vars.starArr[Vars.selectStage - 1] == 0)
             {
                 showResultPanelWithoutAds();
             }
@@ -1736,8 +1599,7 @@ public class GameManager : MonoBehaviour
         result_star.transform.Find("star_1").GetComponent<UISprite>().enabled = false;
         result_star.transform.Find("star_2").GetComponent<UISprite>().enabled = false;
         result_star.transform.Find("star_3").GetComponent<UISprite>().enabled = false;
-        bool flag3 = Vars.maxStage == Vars.selectStage;
-        if (flag3)
+        if (Vars.maxStage == Vars.selectStage)
         {
             result_star.transform.Find("next").GetComponent<UISprite>().alpha = 0.5f;
             result_star.transform.Find("next").GetComponent<BoxCollider>().enabled = false;
@@ -1747,22 +1609,19 @@ public class GameManager : MonoBehaviour
         SA.Common.Pattern.Singleton<AndroidGoogleAnalytics>.Instance.SendEvent("STAGE RESULT", Vars.selectStage.ToString(), "CLEAR ", 1L);
         yield return new WaitForSeconds(0.3f);
         Singleton<LoadVars>.Instance.saveStar(starObj.getStar(score));
-        bool flag4 = starObj.getStar(score) > 0;
-        if (flag4)
+        if (starObj.getStar(score) > 0)
         {
             result_star.transform.Find("star_1").GetComponent<UISprite>().enabled = true;
             result_star.transform.Find("star_1").GetComponent<Animation>().Play("StarEff");
             yield return new WaitForSeconds(0.3f);
         }
-        bool flag5 = starObj.getStar(score) > 1;
-        if (flag5)
+        if (starObj.getStar(score) > 1)
         {
             result_star.transform.Find("star_2").GetComponent<UISprite>().enabled = true;
             result_star.transform.Find("star_2").GetComponent<Animation>().Play("StarEff");
             yield return new WaitForSeconds(0.3f);
         }
-        bool flag6 = starObj.getStar(score) > 2;
-        if (flag6)
+        if (starObj.getStar(score) > 2)
         {
             result_star.transform.Find("star_3").GetComponent<UISprite>().enabled = true;
             result_star.transform.Find("star_3").GetComponent<Animation>().Play("StarEff");
@@ -1783,11 +1642,9 @@ public class GameManager : MonoBehaviour
 
     private void replay()
     {
-        bool flag = Vars.selectStage <= 10;
-        if (flag)
+        if (Vars.selectStage <= 10)
         {
-            bool flag2 = Vars.playTime >= 4;
-            if (flag2)
+            if (Vars.playTime >= 4)
             {
                 Singleton<AdMobManager>.Instance.ShowInterstitialAd();
             }
@@ -1798,11 +1655,9 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            bool flag3 = Vars.selectStage <= 30;
-            if (flag3)
+            if (Vars.selectStage <= 30)
             {
-                bool flag4 = Vars.playTime >= 3;
-                if (flag4)
+                if (Vars.playTime >= 3)
                 {
                     Singleton<AdMobManager>.Instance.ShowInterstitialAd();
                 }
@@ -1813,11 +1668,9 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                bool flag5 = Vars.selectStage <= 150;
-                if (flag5)
+                if (Vars.selectStage <= 150)
                 {
-                    bool flag6 = Vars.playTime >= 2;
-                    if (flag6)
+                    if (Vars.playTime >= 2)
                     {
                         Singleton<AdMobManager>.Instance.ShowInterstitialAd();
                     }
@@ -1828,8 +1681,7 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    bool flag7 = Vars.playTime >= 1;
-                    if (flag7)
+                    if (Vars.playTime >= 1)
                     {
                         Singleton<AdMobManager>.Instance.ShowInterstitialAd();
                     }
@@ -1846,11 +1698,9 @@ public class GameManager : MonoBehaviour
 
     private void nextStage()
     {
-        bool flag = Vars.selectStage <= 10;
-        if (flag)
+        if (Vars.selectStage <= 10)
         {
-            bool flag2 = Vars.playTime >= 4;
-            if (flag2)
+            if (Vars.playTime >= 4)
             {
                 Singleton<AdMobManager>.Instance.ShowInterstitialAd();
             }
@@ -1861,11 +1711,9 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            bool flag3 = Vars.selectStage <= 30;
-            if (flag3)
+            if (Vars.selectStage <= 30)
             {
-                bool flag4 = Vars.playTime >= 3;
-                if (flag4)
+                if (Vars.playTime >= 3)
                 {
                     Singleton<AdMobManager>.Instance.ShowInterstitialAd();
                 }
@@ -1876,11 +1724,9 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                bool flag5 = Vars.selectStage <= 150;
-                if (flag5)
+                if (Vars.selectStage <= 150)
                 {
-                    bool flag6 = Vars.playTime >= 2;
-                    if (flag6)
+                    if (Vars.playTime >= 2)
                     {
                         Singleton<AdMobManager>.Instance.ShowInterstitialAd();
                     }
@@ -1891,8 +1737,7 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    bool flag7 = Vars.playTime >= 1;
-                    if (flag7)
+                    if (Vars.playTime >= 1)
                     {
                         Singleton<AdMobManager>.Instance.ShowInterstitialAd();
                     }
@@ -1929,11 +1774,9 @@ public class GameManager : MonoBehaviour
 
     private void pause()
     {
-        bool flag = gameEnd;
-        if (!flag)
+        if (!gameEnd)
         {
-            bool flag2 = isShop;
-            if (!flag2)
+            if (!isShop)
             {
                 Singleton<AdMobManager>.Instance.bannerShow_2();
                 Vars.pause = true;
@@ -1961,8 +1804,7 @@ public class GameManager : MonoBehaviour
     {
         Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_btn"), 1f);
         Vars.colorNum++;
-        bool flag = Vars.colorNum == ColorManager.minColor.Length;
-        if (flag)
+        if (Vars.colorNum == ColorManager.minColor.Length)
         {
             Vars.colorNum = 0;
         }
@@ -1974,9 +1816,9 @@ public class GameManager : MonoBehaviour
         }
         setDay();
         ballPos.GetComponent<UISprite>().color = ColorManager.ballColor[Vars.colorNum];
-        for (int j = 0; j < ballList.Count; j++)
+        for (int i = 0; i < ballList.Count; i++)
         {
-            ballList[j].GetComponent<UISprite>().color = ColorManager.ballColor[Vars.colorNum];
+            ballList[i].GetComponent<UISprite>().color = ColorManager.ballColor[Vars.colorNum];
         }
     }
 
@@ -1987,8 +1829,7 @@ public class GameManager : MonoBehaviour
 
     private void setItem()
     {
-        bool flag = Vars.hpDown > 0;
-        if (flag)
+        if (Vars.hpDown > 0)
         {
             item_hpDown.transform.Find("coinImg").GetComponent<UISprite>().enabled = false;
             item_hpDown.transform.Find("itemCountTxt").GetComponent<UILabel>().text = "x" + Vars.hpDown;
@@ -2000,8 +1841,7 @@ public class GameManager : MonoBehaviour
             item_hpDown.transform.Find("itemCountTxt").GetComponent<UILabel>().text = "100";
             item_hpDown.transform.Find("itemCountTxt").transform.localPosition = new Vector3(15f, -29f, 0f);
         }
-        bool flag2 = Vars.addBall > 0;
-        if (flag2)
+        if (Vars.addBall > 0)
         {
             item_addBall.transform.Find("coinImg").GetComponent<UISprite>().enabled = false;
             item_addBall.transform.Find("itemCountTxt").GetComponent<UILabel>().text = "x" + Vars.addBall;
@@ -2013,8 +1853,7 @@ public class GameManager : MonoBehaviour
             item_addBall.transform.Find("itemCountTxt").GetComponent<UILabel>().text = "100";
             item_addBall.transform.Find("itemCountTxt").transform.localPosition = new Vector3(15f, -29f, 0f);
         }
-        bool flag3 = Vars.powerUp > 0;
-        if (flag3)
+        if (Vars.powerUp > 0)
         {
             item_powerUp.transform.Find("coinImg").GetComponent<UISprite>().enabled = false;
             item_powerUp.transform.Find("itemCountTxt").GetComponent<UILabel>().text = "x" + Vars.powerUp;
@@ -2026,8 +1865,7 @@ public class GameManager : MonoBehaviour
             item_powerUp.transform.Find("itemCountTxt").GetComponent<UILabel>().text = "100";
             item_powerUp.transform.Find("itemCountTxt").transform.localPosition = new Vector3(15f, -29f, 0f);
         }
-        bool flag4 = Vars.undo > 0;
-        if (flag4)
+        if (Vars.undo > 0)
         {
             undoBtn.transform.Find("coinImg").GetComponent<UISprite>().enabled = false;
             undoBtn.transform.Find("itemCountTxt").GetComponent<UILabel>().text = "x" + Vars.undo;
@@ -2051,8 +1889,7 @@ public class GameManager : MonoBehaviour
     {
         isShop = true;
         shopPanel.SetActive(true);
-        bool flag = shopType == 1;
-        if (flag)
+        if (shopType == 1)
         {
             coinBtn.alpha = 1f;
             packBtn.alpha = 0.7f;
@@ -2067,8 +1904,7 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            bool flag2 = shopType == 2;
-            if (flag2)
+            if (shopType == 2)
             {
                 coinBtn.alpha = 0.7f;
                 packBtn.alpha = 1f;
@@ -2085,8 +1921,7 @@ public class GameManager : MonoBehaviour
     private void setCoin()
     {
         Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_btn"), 1f);
-        bool flag = shopType == 1;
-        if (!flag)
+        if (shopType != 1)
         {
             shopType = 1;
             shopInit();
@@ -2096,8 +1931,7 @@ public class GameManager : MonoBehaviour
     private void setPack()
     {
         Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_btn"), 1f);
-        bool flag = shopType == 2;
-        if (!flag)
+        if (shopType != 2)
         {
             shopType = 2;
             shopInit();
@@ -2109,8 +1943,7 @@ public class GameManager : MonoBehaviour
         Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_btn"), 1f);
         isShop = false;
         shopPanel.SetActive(false);
-        bool pause = Vars.pause;
-        if (pause)
+        if (Vars.pause)
         {
             pauseGame();
         }
@@ -2121,7 +1954,7 @@ public class GameManager : MonoBehaviour
         Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_btn"), 1f);
         buyIdx = int.Parse(obj.name.Substring(7, 1));
         isPuchase = true;
-        Singleton<NativeManager>.Instance.Puchase(buyIdx, base.gameObject);
+        Singleton<NativeManager>.Instance.Puchase(buyIdx, gameObject);
     }
 
     private void puchaseComplete()
@@ -2162,8 +1995,7 @@ public class GameManager : MonoBehaviour
         Vars.coin += addCoin;
         PlayerPrefs.SetInt("coin", Vars.coin);
         checkCoin();
-        bool flag = buyIdx == 7;
-        if (flag)
+        if (buyIdx == 7)
         {
             Vars.addBall += 3;
             Vars.hpDown += 3;
@@ -2175,8 +2007,7 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            bool flag2 = buyIdx == 8;
-            if (flag2)
+            if (buyIdx == 8)
             {
                 Vars.addBall += 15;
                 Vars.hpDown += 15;
@@ -2193,16 +2024,14 @@ public class GameManager : MonoBehaviour
         shopResultImg.spriteName = "puchase01";
         shopResultImg.MakePixelPerfect();
         string countryCode = Singleton<NativeManager>.Instance.countryCode.ToLower();
-        bool flag3 = countryCode.Contains("kr");
-        if (flag3)
+        if (countryCode.Contains("kr"))
         {
             shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
             shopResultImg.MakePixelPerfect();
         }
         else
         {
-            bool flag4 = countryCode.Contains("jp");
-            if (flag4)
+            if (countryCode.Contains("jp"))
             {
                 shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
                 shopResultImg.MakePixelPerfect();
@@ -2220,16 +2049,14 @@ public class GameManager : MonoBehaviour
         shopResultImg.spriteName = "puchase03";
         shopResultImg.MakePixelPerfect();
         string countryCode = Singleton<NativeManager>.Instance.countryCode.ToLower();
-        bool flag = countryCode.Contains("kr");
-        if (flag)
+        if (countryCode.Contains("kr"))
         {
             shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
             shopResultImg.MakePixelPerfect();
         }
         else
         {
-            bool flag2 = countryCode.Contains("jp");
-            if (flag2)
+            if (countryCode.Contains("jp"))
             {
                 shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
                 shopResultImg.MakePixelPerfect();
@@ -2247,16 +2074,14 @@ public class GameManager : MonoBehaviour
         shopResultImg.spriteName = "puchase02";
         shopResultImg.MakePixelPerfect();
         string countryCode = Singleton<NativeManager>.Instance.countryCode.ToLower();
-        bool flag = countryCode.Contains("kr");
-        if (flag)
+        if (countryCode.Contains("kr"))
         {
             shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
             shopResultImg.MakePixelPerfect();
         }
         else
         {
-            bool flag2 = countryCode.Contains("jp");
-            if (flag2)
+            if (countryCode.Contains("jp"))
             {
                 shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
                 shopResultImg.MakePixelPerfect();
@@ -2280,8 +2105,7 @@ public class GameManager : MonoBehaviour
 
     private void showReview()
     {
-        bool flag = PlayerPrefs.GetInt("review") > 0;
-        if (!flag)
+        if (PlayerPrefs.GetInt("review") <= 0)
         {
             PlayerPrefs.SetInt("review", 1);
             isReview = true;
@@ -2311,14 +2135,11 @@ public class GameManager : MonoBehaviour
     {
         int viewCount = PlayerPrefs.GetInt("viewDoubleCount");
         int buyDouble = PlayerPrefs.GetInt("buyDouble");
-        bool flag = buyDouble > 0;
-        if (!flag)
+        if (buyDouble <= 0)
         {
-            bool flag2 = Vars.selectStage < 20;
-            if (!flag2)
+            if (Vars.selectStage >= 20)
             {
-                bool flag3 = viewCount < 5;
-                if (flag3)
+                if (viewCount < 5)
                 {
                     viewCount++;
                     PlayerPrefs.SetInt("viewDoubleCount", viewCount);
@@ -2337,7 +2158,7 @@ public class GameManager : MonoBehaviour
         Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_btn"), 1f);
         buyIdx = 9;
         isPuchase = true;
-        Singleton<NativeManager>.Instance.Puchase(buyIdx, base.gameObject);
+        Singleton<NativeManager>.Instance.Puchase(buyIdx, gameObject);
     }
 
     private void share()
@@ -2348,15 +2169,13 @@ public class GameManager : MonoBehaviour
     private void setLocal()
     {
         string countryCode = Singleton<NativeManager>.Instance.countryCode.ToLower();
-        bool flag = countryCode.Contains("kr");
-        if (flag)
+        if (countryCode.Contains("kr"))
         {
             for (int i = 0; i < localImgs.Length; i++)
             {
                 localImgs[i].spriteName = localImgs[i].spriteName + "_" + countryCode;
                 localImgs[i].MakePixelPerfect();
-                bool flag2 = i < 3;
-                if (flag2)
+                if (i < 3)
                 {
                     localImgs[i].transform.localScale = new Vector3(1.2f, 1.2f, 1f);
                 }
@@ -2365,17 +2184,15 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            bool flag3 = countryCode.Contains("jp");
-            if (flag3)
+            if (countryCode.Contains("jp"))
             {
-                for (int j = 0; j < localImgs.Length; j++)
+                for (int i = 0; i < localImgs.Length; i++)
                 {
-                    localImgs[j].spriteName = localImgs[j].spriteName + "_" + countryCode;
-                    localImgs[j].MakePixelPerfect();
-                    bool flag4 = j < 3;
-                    if (flag4)
+                    localImgs[i].spriteName = localImgs[i].spriteName + "_" + countryCode;
+                    localImgs[i].MakePixelPerfect();
+                    if (i < 3)
                     {
-                        localImgs[j].transform.localScale = new Vector3(1.2f, 1.2f, 1f);
+                        localImgs[i].transform.localScale = new Vector3(1.2f, 1.2f, 1f);
                     }
                 }
                 Debug.Log("SET JP");
