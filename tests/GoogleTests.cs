@@ -196,7 +196,7 @@ public class GoogleTests
 		Assert.Equal(50, Vars.coin);
 		Assert.False(multi.callBallBtn.GetComponent<BoxCollider>().enabled);
 
-		GooglePlayRTM.Receive("REMOVE$" + Play.Field<int>(multi, "totlaBlockCount"));
+		GooglePlayRTM.Receive("REMOVE$" + Play.Field<int>(multi, "totalBlockCount"));
 		Assert.True(Play.Until(() => Play.Field<bool>(multi, "gameEnd"), 130f));
 		Assert.Equal("LOSE", multi.winLoseTxt.text);
 	}

@@ -104,7 +104,7 @@ public class ModeTests
 		Assert.InRange(map, 1001, 1007);
 		Assert.Equal("x100", shot.ballCountTxt.text);
 		Shoot(shot);
-		Assert.Equal(100, Play.Field<int>(shot, "isShotCount"));
+		Assert.Equal(100, Play.Field<int>(shot, "firedBallCount"));
 		int score = Play.Field<int>(shot, "score");
 		Assert.True(score > 0);
 		Assert.Equal(score, PlayerPrefs.GetInt("oneShotBest"));
@@ -113,7 +113,7 @@ public class ModeTests
 		Assert.Equal(score.ToString(), shot.curTxt.text);
 
 		Play.Shoot();
-		Assert.Equal(100, Play.Field<int>(shot, "isShotCount"));
+		Assert.Equal(100, Play.Field<int>(shot, "firedBallCount"));
 
 		Vars.oneShotBest = score + 100000;
 		Play.Tap("replay");
@@ -140,10 +140,10 @@ public class ModeTests
 		Play.Shoot();
 		Engine.Run(1.5f);
 		Play.Tap("callBall");
-		int fired = Play.Field<int>(shot, "isShotCount");
+		int fired = Play.Field<int>(shot, "firedBallCount");
 		Play.Shoot();
 		Assert.True(Play.Until(() => Play.Field<bool>(shot, "gameEnd"), 5f));
-		Assert.Equal(fired, Play.Field<int>(shot, "isShotCount"));
+		Assert.Equal(fired, Play.Field<int>(shot, "firedBallCount"));
 	}
 
 	[Fact]

@@ -295,13 +295,13 @@ public class TitleManager : MonoBehaviour {
 		shopResultImg.spriteName = "puchase01";
 		shopResultImg.MakePixelPerfect();
 
-		string sscode = Singleton<NativeManager>.Instance.countryCode.ToLower();
+		string countryCode = Singleton<NativeManager>.Instance.countryCode.ToLower();
 
-		if(sscode.Contains ("kr")) {
-			shopResultImg.spriteName = shopResultImg.spriteName + "_" + sscode;
+		if(countryCode.Contains ("kr")) {
+			shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
 			shopResultImg.MakePixelPerfect();
-		} else if(sscode.Contains ("jp")) {
-			shopResultImg.spriteName = shopResultImg.spriteName + "_" + sscode;
+		} else if(countryCode.Contains ("jp")) {
+			shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
 			shopResultImg.MakePixelPerfect();
 		}
 		
@@ -316,13 +316,13 @@ public class TitleManager : MonoBehaviour {
 		shopResultImg.spriteName = "puchase03";
 		shopResultImg.MakePixelPerfect();
 
-		string sscode = Singleton<NativeManager>.Instance.countryCode.ToLower();
+		string countryCode = Singleton<NativeManager>.Instance.countryCode.ToLower();
 		
-		if(sscode.Contains ("kr")) {
-			shopResultImg.spriteName = shopResultImg.spriteName + "_" + sscode;
+		if(countryCode.Contains ("kr")) {
+			shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
 			shopResultImg.MakePixelPerfect();
-		} else if(sscode.Contains ("jp")) {
-			shopResultImg.spriteName = shopResultImg.spriteName + "_" + sscode;
+		} else if(countryCode.Contains ("jp")) {
+			shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
 			shopResultImg.MakePixelPerfect();
 		}
 
@@ -337,13 +337,13 @@ public class TitleManager : MonoBehaviour {
 		shopResultImg.spriteName = "puchase02";
 		shopResultImg.MakePixelPerfect();
 
-		string sscode = Singleton<NativeManager>.Instance.countryCode.ToLower();
+		string countryCode = Singleton<NativeManager>.Instance.countryCode.ToLower();
 		
-		if(sscode.Contains ("kr")) {
-			shopResultImg.spriteName = shopResultImg.spriteName + "_" + sscode;
+		if(countryCode.Contains ("kr")) {
+			shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
 			shopResultImg.MakePixelPerfect();
-		} else if(sscode.Contains ("jp")) {
-			shopResultImg.spriteName = shopResultImg.spriteName + "_" + sscode;
+		} else if(countryCode.Contains ("jp")) {
+			shopResultImg.spriteName = shopResultImg.spriteName + "_" + countryCode;
 			shopResultImg.MakePixelPerfect();
 		}
 		
@@ -446,14 +446,14 @@ public class TitleManager : MonoBehaviour {
 	void setLocal() {
 		titleImg.enabled = false;
 		
-		string sscode = Singleton<NativeManager>.Instance.countryCode.ToLower();
+		string countryCode = Singleton<NativeManager>.Instance.countryCode.ToLower();
 
-		if(sscode.Contains ("kr")) {
-			titleImg.spriteName = "title_" + sscode;
+		if(countryCode.Contains ("kr")) {
+			titleImg.spriteName = "title_" + countryCode;
 			titleImg.MakePixelPerfect();
 			titleImg.enabled = true;
 			for(int i = 0 ; i < localImgs.Length ; i++) {
-				localImgs[i].spriteName = localImgs[i].spriteName + "_" + sscode;
+				localImgs[i].spriteName = localImgs[i].spriteName + "_" + countryCode;
 				localImgs[i].MakePixelPerfect();
 
 				if(i >= 9 && i < 17) {
@@ -465,12 +465,12 @@ public class TitleManager : MonoBehaviour {
 				}
 			}
 			Debug.Log ("SET KR");
-		} else if(sscode.Contains ("jp")) {
-			titleImg.spriteName = "title_" + sscode;
+		} else if(countryCode.Contains ("jp")) {
+			titleImg.spriteName = "title_" + countryCode;
 			titleImg.MakePixelPerfect();
 			titleImg.enabled = true;
 			for(int i = 0 ; i < localImgs.Length ; i++) {
-				localImgs[i].spriteName = localImgs[i].spriteName + "_" + sscode;
+				localImgs[i].spriteName = localImgs[i].spriteName + "_" + countryCode;
 				localImgs[i].MakePixelPerfect();
 				
 				if(i >= 9 && i < 17) {

@@ -97,7 +97,7 @@ public class GameManager : MonoBehaviour
 
     private int makeType;
 
-    private int maekHp;
+    private int makeHp;
 
     public GameObject point;
 
@@ -117,7 +117,7 @@ public class GameManager : MonoBehaviour
 
     private int shotBallCount;
 
-    private int isShotCount;
+    private int firedBallCount;
 
     private GameObject makeBall;
 
@@ -315,7 +315,7 @@ public class GameManager : MonoBehaviour
                 if (Singleton<Levels>.Instance.cubes[i, startLine + j] > 0)
                 {
                     makeType = Singleton<Levels>.Instance.cubes[i, startLine + j] / 1000;
-                    maekHp = Singleton<Levels>.Instance.cubes[i, startLine + j] % 1000;
+                    makeHp = Singleton<Levels>.Instance.cubes[i, startLine + j] % 1000;
                     switch (makeType)
                     {
                         case 1:
@@ -347,7 +347,7 @@ public class GameManager : MonoBehaviour
                     makeBrick.transform.localPosition = new Vector2(startX + i * 65, startY - j * 65);
                     makeBrick.name = "BRICK_" + i + "," + j;
                     _makeBrick = makeBrick.GetComponent<BRICK>();
-                    _makeBrick.setHp(maekHp);
+                    _makeBrick.setHp(makeHp);
                     _makeBrick.setItem(makeType);
                     _makeBrick.x = i;
                     _makeBrick.y = j;
@@ -392,7 +392,7 @@ public class GameManager : MonoBehaviour
                 if (Singleton<Levels>.Instance.cubes[i, startLine] > 0)
                 {
                     makeType = Singleton<Levels>.Instance.cubes[i, startLine + j] / 1000;
-                    maekHp = Singleton<Levels>.Instance.cubes[i, startLine + j] % 1000;
+                    makeHp = Singleton<Levels>.Instance.cubes[i, startLine + j] % 1000;
                     switch (makeType)
                     {
                         case 1:
@@ -424,7 +424,7 @@ public class GameManager : MonoBehaviour
                     makeBrick.transform.localPosition = new Vector2(startX + i * 65, startY - j * 65);
                     makeBrick.name = "BRICK_" + i + "," + j;
                     _makeBrick = makeBrick.GetComponent<BRICK>();
-                    _makeBrick.setHp(maekHp);
+                    _makeBrick.setHp(makeHp);
                     _makeBrick.setItem(makeType);
                     _makeBrick.x = i;
                     _makeBrick.y = j;
@@ -631,7 +631,7 @@ public class GameManager : MonoBehaviour
         btnShow(callBallBtn);
         btnShow(undoBtn);
         combo = 0;
-        isShotCount = 0;
+        firedBallCount = 0;
         shotBallCount = curBallCount;
         makeUndoData();
         removeBallCount = 0;
@@ -659,7 +659,7 @@ public class GameManager : MonoBehaviour
             {
                 makeBall.GetComponent<UISprite>().color = ColorManager.ballColor[Vars.colorNum];
             }
-            isShotCount++;
+            firedBallCount++;
             yield return new WaitForSeconds(Vars.timeStep);
         }
         ballPos.transform.localPosition = new Vector2(ballPos.transform.localPosition.x, 2000f);
@@ -823,7 +823,7 @@ public class GameManager : MonoBehaviour
             ballObj.GetComponent<BallScript>().move(firstBall.transform.localPosition);
         }
         resetBallCount.text = "x" + removeBallCount;
-        if (removeBallCount == isShotCount && shotRoutine == null)
+        if (removeBallCount == firedBallCount && shotRoutine == null)
         {
             CancelInvoke();
             Invoke("resetShot", 0.3f * Time.timeScale);
@@ -1328,7 +1328,7 @@ public class GameManager : MonoBehaviour
                     if (UNDO_DATA.undoBrick[i, j] > 0)
                     {
                         makeType = UNDO_DATA.undoBrick[i, j] / 1000;
-                        maekHp = UNDO_DATA.undoBrick[i, j] % 1000;
+                        makeHp = UNDO_DATA.undoBrick[i, j] % 1000;
                         switch (makeType)
                         {
                             case 1:
@@ -1360,7 +1360,7 @@ public class GameManager : MonoBehaviour
                         makeBrick.transform.localPosition = new Vector2(startX + i * 65, startY - j * 65);
                         makeBrick.name = "BRICK_" + i + "," + j;
                         _makeBrick = makeBrick.GetComponent<BRICK>();
-                        _makeBrick.setHp(maekHp);
+                        _makeBrick.setHp(makeHp);
                         _makeBrick.setItem(makeType);
                         _makeBrick.x = i;
                         _makeBrick.y = j;

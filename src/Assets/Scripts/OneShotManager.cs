@@ -46,7 +46,7 @@ public class OneShotManager : MonoBehaviour {
 
     public GameObject[] popEffect;
 
-    Vector2 f = new Vector2(0, 0);
+    Vector2 touchPos = new Vector2(0, 0);
     int curBallCount = 50;
 
     public GameObject item_hpDown;
@@ -60,7 +60,7 @@ public class OneShotManager : MonoBehaviour {
     GameObject makeBrick;
     BRICK _makeBrick;
     int startLine;
-    int makeType,maekHp;
+    int makeType,makeHp;
 
     public GameObject point;
     public GameObject ballPos;
@@ -72,8 +72,8 @@ public class OneShotManager : MonoBehaviour {
     float px, py;
 
     bool isShot;
-    Coroutine c;
-    int shotBallCount,isShotCount;
+    Coroutine shotRoutine;
+    int shotBallCount,firedBallCount;
     GameObject makeBall;
     List<BallScript> ballList = new List<BallScript>();
 
@@ -161,8 +161,8 @@ public class OneShotManager : MonoBehaviour {
         shopPanel.SetActive(false);
         isPause = false;
         Vars.pause = false;
-        if (c!=null) {
-            StopCoroutine(c);
+        if (shotRoutine!=null) {
+            StopCoroutine(shotRoutine);
         }
         ballPos.transform.localPosition = new Vector2(0, -496);
         firstBall = null;
@@ -212,7 +212,7 @@ public class OneShotManager : MonoBehaviour {
             for (int b = 0; b < Singleton<Levels>.Instance.showLine; b++) {
                 if (Singleton<Levels>.Instance.cubes[i, startLine + b] > 0) {
                     makeType = Singleton<Levels>.Instance.cubes[i, startLine + b] / 1000;
-                    maekHp = Singleton<Levels>.Instance.cubes[i, startLine + b] % 1000;
+                    makeHp = Singleton<Levels>.Instance.cubes[i, startLine + b] % 1000;
 
                     //makeType/1000 > 0 : 타입, makeType%1000 : 체력
                     if (makeType==1) {
@@ -234,7 +234,7 @@ public class OneShotManager : MonoBehaviour {
                     makeBrick.transform.localPosition = new Vector2(startX + (i * 65), startY - (b * 65));
                     makeBrick.name = "BRICK_" + i + "," + b;
                     _makeBrick = makeBrick.GetComponent<BRICK>();
-                    _makeBrick.setHp(maekHp);
+                    _makeBrick.setHp(makeHp);
                     _makeBrick.setItem(makeType);
                     _makeBrick.x=i;
                     _makeBrick.y=b;
@@ -362,32 +362,32 @@ public class OneShotManager : MonoBehaviour {
 		}
 
         if (Input.GetMouseButtonUp(0)){
-            f.x = Input.mousePosition.x;
-            f.y = Input.mousePosition.y;
-            touchMove(f);
-            touchEnd(f);
+            touchPos.x = Input.mousePosition.x;
+            touchPos.y = Input.mousePosition.y;
+            touchMove(touchPos);
+            touchEnd(touchPos);
 
         }
         if (Input.GetMouseButton(0)) {
-            f.x = Input.mousePosition.x;
-            f.y = Input.mousePosition.y;
-            touchMove(f);
+            touchPos.x = Input.mousePosition.x;
+            touchPos.y = Input.mousePosition.y;
+            touchMove(touchPos);
         }
 
     }
 
     #region touchInputMethod
-    void touchMove(Vector2 f) {
+    void touchMove(Vector2 pos) {
         if (Vars.screenWid > 1)
         {
-            px = (f.x - Screen.width / 2) * (720f / Screen.width);
+            px = (pos.x - Screen.width / 2) * (720f / Screen.width);
         }
         else
         {
-            px = (f.x - Screen.width / 2) * (720f*Vars.screenWid) / Screen.width;
+            px = (pos.x - Screen.width / 2) * (720f*Vars.screenWid) / Screen.width;
         }
         
-        py = (f.y - Screen.height / 2) * (1280f / Screen.height);
+        py = (pos.y - Screen.height / 2) * (1280f / Screen.height);
         point.transform.localPosition = new Vector2(px, py);
         if (!isShot) {
             if (point.transform.localPosition.y > ballPos.transform.localPosition.y) {
@@ -407,8 +407,8 @@ public class OneShotManager : MonoBehaviour {
         }
     }
 
-    void touchEnd(Vector2 f) {
-        py = (f.y - Screen.height / 2) * (1280f / Screen.height);
+    void touchEnd(Vector2 pos) {
+        py = (pos.y - Screen.height / 2) * (1280f / Screen.height);
         if (point.transform.localPosition.y > ballPos.transform.localPosition.y) {
             if (point.transform.localPosition.y < 370) {
                 shotBall();
@@ -422,7 +422,7 @@ public class OneShotManager : MonoBehaviour {
         }
         isShot = true;
         guide.checkHide();
-        c = StartCoroutine(shot());
+        shotRoutine = StartCoroutine(shot());
     }
 
     IEnumerator shot() {
@@ -432,7 +432,7 @@ public class OneShotManager : MonoBehaviour {
         btnHide(item_addBall);
 
         combo = 0;
-        isShotCount = 0;
+        firedBallCount = 0;
         shotBallCount = curBallCount;
         removeBallCount = 0;
         ballList = new List<BallScript>();
@@ -465,7 +465,7 @@ public class OneShotManager : MonoBehaviour {
                 btnShow(callBallBtn);
             }
 
-            isShotCount++;
+            firedBallCount++;
             yield return new WaitForSeconds(Vars.timeStep);
         }
 
@@ -474,7 +474,7 @@ public class OneShotManager : MonoBehaviour {
 
         
         Invoke("showSpeedUp", 2f*Time.timeScale);
-        c = null;
+        shotRoutine = null;
         makeBall = null;
 
     }
@@ -508,8 +508,8 @@ public class OneShotManager : MonoBehaviour {
 
         resetBallCount.text = "x" + removeBallCount;
 
-        if (removeBallCount == isShotCount){
-            if (c==null) {
+        if (removeBallCount == firedBallCount){
+            if (shotRoutine==null) {
                 CancelInvoke();
                 gameOver();
             }            
@@ -562,9 +562,9 @@ public class OneShotManager : MonoBehaviour {
         } else {
             Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_call"),1f);
         }
-        if (c!=null) {
-            StopCoroutine(c);
-            c = null;
+        if (shotRoutine!=null) {
+            StopCoroutine(shotRoutine);
+            shotRoutine = null;
         }
         for (int i = 0; i < ballList.Count; i++) {
             if (firstBall != null) {

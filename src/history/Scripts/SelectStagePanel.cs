@@ -24,14 +24,14 @@ public class SelectStagePanel : MonoBehaviour {
 
 	void Start () {
 
-		string sscode = Singleton<NativeManager>.Instance.countryCode.ToLower();
+		string countryCode = Singleton<NativeManager>.Instance.countryCode.ToLower();
 		
 
-		if(sscode.Contains ("kr")) {
-			titleImg.spriteName = titleImg.spriteName + "_" + sscode;
+		if(countryCode.Contains ("kr")) {
+			titleImg.spriteName = titleImg.spriteName + "_" + countryCode;
 			titleImg.MakePixelPerfect();
-		} else if(sscode.Contains ("jp")) {
-			titleImg.spriteName = titleImg.spriteName + "_" + sscode;
+		} else if(countryCode.Contains ("jp")) {
+			titleImg.spriteName = titleImg.spriteName + "_" + countryCode;
 			titleImg.MakePixelPerfect();
 		}
 				

@@ -43,19 +43,19 @@ public class StageBtn : MonoBehaviour {
 			star.enabled = false;
 		}
 
-		string sscode = Singleton<NativeManager>.Instance.countryCode.ToLower();
+		string countryCode = Singleton<NativeManager>.Instance.countryCode.ToLower();
 		
-		if(sscode.Contains ("kr")) {
-			levelTxtImg.spriteName = levelTxtImg.spriteName + "_" + sscode;
+		if(countryCode.Contains ("kr")) {
+			levelTxtImg.spriteName = levelTxtImg.spriteName + "_" + countryCode;
 			levelTxtImg.MakePixelPerfect();
 			
-			lockTxtImg.spriteName = lockTxtImg.spriteName + "_" + sscode;
+			lockTxtImg.spriteName = lockTxtImg.spriteName + "_" + countryCode;
 			lockTxtImg.MakePixelPerfect();
-		} else if(sscode.Contains ("jp")) {
-			levelTxtImg.spriteName = levelTxtImg.spriteName + "_" + sscode;
+		} else if(countryCode.Contains ("jp")) {
+			levelTxtImg.spriteName = levelTxtImg.spriteName + "_" + countryCode;
 			levelTxtImg.MakePixelPerfect();
 			
-			lockTxtImg.spriteName = lockTxtImg.spriteName + "_" + sscode;
+			lockTxtImg.spriteName = lockTxtImg.spriteName + "_" + countryCode;
 			lockTxtImg.MakePixelPerfect();
 		}
 

@@ -55,7 +55,7 @@ public class ClassicManager : MonoBehaviour {
     private GameObject makeBrick;
     private BRICK _makeBrick;
     private int makeType;
-    private int maekHp;
+    private int makeHp;
 
     //공발사할
     public GameObject point;
@@ -69,10 +69,10 @@ public class ClassicManager : MonoBehaviour {
     private float py;
 
     private bool isShot;
-    private Coroutine c;
+    private Coroutine shotRoutine;
 
     private int shotBallCount;
-    private int isShotCount;
+    private int firedBallCount;
     private GameObject makeBall;
 
     private int speedUpTime;
@@ -95,7 +95,7 @@ public class ClassicManager : MonoBehaviour {
 
 
     private int startLine = 1;
-    Vector2 f = new Vector2(0, 0);
+    Vector2 touchPos = new Vector2(0, 0);
     private int curBallCount = 1;
     private List<BallScript> ballList = new List<BallScript>();
     private Vector3 makeBallPos = new Vector3(0f, 0f, 0f);
@@ -221,16 +221,16 @@ public class ClassicManager : MonoBehaviour {
                 isBomb = true;
                 numArr[Random.Range(0, numArr.Count)] = 11000;
             } else {
-                int rannnnn = Random.Range(0, 10);
+                int ranItem = Random.Range(0, 10);
                 int rand = Random.Range(0, numArr.Count);
                 if (numArr[rand] < 10000) {
-                    if (rannnnn == 0) {
+                    if (ranItem == 0) {
                         numArr[rand] = 12000;
-                    } else if (rannnnn == 1) {
+                    } else if (ranItem == 1) {
                         numArr[rand] = 13000;
-                    } else if (rannnnn == 2) {
+                    } else if (ranItem == 2) {
                         numArr[rand] = 14000;
-                    } else if (rannnnn == 3) {
+                    } else if (ranItem == 3) {
                         numArr[rand] = 15000;
                     } else {
                         numArr[rand] = 0;
@@ -256,8 +256,8 @@ public class ClassicManager : MonoBehaviour {
         Vars.pause = false;
         isClear = false;
 
-        if (c != null) {
-            StopCoroutine(c);
+        if (shotRoutine != null) {
+            StopCoroutine(shotRoutine);
         }
 
         ballPos.transform.localPosition = new Vector2(0f, -496f);
@@ -315,7 +315,7 @@ public class ClassicManager : MonoBehaviour {
             for (int j = 0; j < 1; j++) {
                 if (numArr[i] > 0) {
                     makeType = numArr[i] / 1000;
-                    maekHp = numArr[i] % 1000;
+                    makeHp = numArr[i] % 1000;
 
                     if (makeType == 1) {
                         makeBrick = NGUITools.AddChild(gamePanel, brick_rect);
@@ -336,7 +336,7 @@ public class ClassicManager : MonoBehaviour {
                     makeBrick.transform.localPosition = new Vector2(startX + i * 65, startY - j * 65);
                     makeBrick.name = "BRICK_" + i + "," + j;
                     _makeBrick = makeBrick.GetComponent<BRICK>();
-                    _makeBrick.setHp(maekHp);
+                    _makeBrick.setHp(makeHp);
                     _makeBrick.setItem(makeType);
                     _makeBrick.x = i;
                     _makeBrick.y = j;
@@ -432,26 +432,26 @@ public class ClassicManager : MonoBehaviour {
         }
 
         if (Input.GetMouseButtonUp(0)) {
-            f.x = Input.mousePosition.x;
-            f.y = Input.mousePosition.y;
-            touchMove(f);
-            touchEnd(f);
+            touchPos.x = Input.mousePosition.x;
+            touchPos.y = Input.mousePosition.y;
+            touchMove(touchPos);
+            touchEnd(touchPos);
         }
         if (Input.GetMouseButton(0)) {
-            f.x = Input.mousePosition.x;
-            f.y = Input.mousePosition.y;
-            touchMove(f);
+            touchPos.x = Input.mousePosition.x;
+            touchPos.y = Input.mousePosition.y;
+            touchMove(touchPos);
         }
     }
 
-    private void touchMove(Vector2 f) {
+    private void touchMove(Vector2 pos) {
         if (Vars.screenWid > 1) {
-            px = (f.x - Screen.width / 2) * (720f / Screen.width);
+            px = (pos.x - Screen.width / 2) * (720f / Screen.width);
         } else {
-            px = (f.x - Screen.width / 2) * (720f * Vars.screenWid / Screen.width);
+            px = (pos.x - Screen.width / 2) * (720f * Vars.screenWid / Screen.width);
         }
 
-        py = (f.y - Screen.height / 2) * (1280f / Screen.height);
+        py = (pos.y - Screen.height / 2) * (1280f / Screen.height);
 
         point.transform.localPosition = new Vector2(px, py);
 
@@ -472,9 +472,9 @@ public class ClassicManager : MonoBehaviour {
         }
     }
 
-    private void touchEnd(Vector2 f) {
+    private void touchEnd(Vector2 pos) {
 
-        py = (f.y - Screen.height / 2) * (1280f / Screen.height);
+        py = (pos.y - Screen.height / 2) * (1280f / Screen.height);
 
         if (point.transform.localPosition.y > ballPos.transform.localPosition.y) {
             if (point.transform.localPosition.y < 370) {
@@ -490,7 +490,7 @@ public class ClassicManager : MonoBehaviour {
 
         isShot = true;
         guide.checkHide();
-        c = StartCoroutine(shot());
+        shotRoutine = StartCoroutine(shot());
     }
 
     private IEnumerator shot() {
@@ -501,7 +501,7 @@ public class ClassicManager : MonoBehaviour {
         btnShow(callBallBtn);
         btnShow(undoBtn);
         combo = 0;
-        isShotCount = 0;
+        firedBallCount = 0;
 
         shotBallCount = curBallCount;
         makeUndoData();
@@ -530,14 +530,14 @@ public class ClassicManager : MonoBehaviour {
                 makeBall.GetComponent<UISprite>().color = ColorManager.ballColor[Vars.colorNum];
             }
 
-            isShotCount++;
+            firedBallCount++;
             yield return new WaitForSeconds(Vars.timeStep);
         }
 
         ballPos.transform.localPosition = new Vector2(ballPos.transform.localPosition.x, 2000f);
         speedUpTime = 0;
         Invoke("showSpeedUp", 3 * Time.timeScale);
-        c = null;
+        shotRoutine = null;
         makeBall = null;
     }
 
@@ -664,7 +664,7 @@ public class ClassicManager : MonoBehaviour {
 
         resetBallCount.text = "x" + removeBallCount;
 
-        if (removeBallCount == isShotCount && c == null) {
+        if (removeBallCount == firedBallCount && shotRoutine == null) {
             CancelInvoke();
             Invoke("resetShot", 0.3f * Time.timeScale);
         }
@@ -703,9 +703,9 @@ public class ClassicManager : MonoBehaviour {
     public void callBall() {
         callBallBtn.GetComponent<BoxCollider>().enabled = false;
         AudioManager.Instance.Play(Vars.soundSource.getSnd("snd_call"), 1f);
-        if (c != null) {
-            StopCoroutine(c);
-            c = null;
+        if (shotRoutine != null) {
+            StopCoroutine(shotRoutine);
+            shotRoutine = null;
         }
         for (int i = 0; i < ballList.Count; i++) {
             if (firstBall != null) {
@@ -1551,9 +1551,9 @@ public class ClassicManager : MonoBehaviour {
         
 
         AudioManager.Instance.Play(Vars.soundSource.getSnd("snd_call"), 1f);
-        if (c != null) {
-            StopCoroutine(c);
-            c = null;
+        if (shotRoutine != null) {
+            StopCoroutine(shotRoutine);
+            shotRoutine = null;
         }
 
         for (int i = 0; i < ballList.Count; i++) {
@@ -1598,7 +1598,7 @@ public class ClassicManager : MonoBehaviour {
             for (int j = 0; j < gridY; j++) {
                 if (UNDO_DATA.undoBrick[i,j] > 0) {
                     makeType = UNDO_DATA.undoBrick[i, j] / 1000;
-                    maekHp = UNDO_DATA.undoBrick[i, j] % 1000;
+                    makeHp = UNDO_DATA.undoBrick[i, j] % 1000;
 
                     if (makeType == 1) {
                         makeBrick = NGUITools.AddChild(gamePanel, brick_rect);
@@ -1619,7 +1619,7 @@ public class ClassicManager : MonoBehaviour {
                     makeBrick.transform.localPosition = new Vector2(startX + i * 65, startY - j * 65);
                     makeBrick.name = "BRICK_" + i + "," + j;
                     _makeBrick = makeBrick.GetComponent<BRICK>();
-                    _makeBrick.setHp(maekHp);
+                    _makeBrick.setHp(makeHp);
                     _makeBrick.setItem(makeType);
                     _makeBrick.x = i;
                     _makeBrick.y = j;

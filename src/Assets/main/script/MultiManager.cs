@@ -55,24 +55,24 @@ public class MultiManager : MonoBehaviour {
 	private GameObject makeBrick;
 	private BRICK _makeBrick;
 	private int makeType;
-	private int maekHp;
-	private int totlaBlockCount;
-	private int totlaRemoveBlockCount;
-	private int totlaYouRemoveBlockCount;
+	private int makeHp;
+	private int totalBlockCount;
+	private int totalRemoveBlockCount;
+	private int totalYouRemoveBlockCount;
 	
 	
 	private float gameTime = 120;
 	public GameObject point;
 	public GameObject ballPos;
-	private Vector2 f = new Vector2(0, 0);
+	private Vector2 touchPos = new Vector2(0, 0);
 	private float shotAngle;
 	private float px;
 	private float py;
 	public GuideLine guide;
 	private bool isShot;
-	private Coroutine c; //코루틴
+	private Coroutine shotRoutine; //코루틴
 	private int shotBallCount;//발사되는 공 갯수
-	private int isShotCount; //발사된 공 갯수
+	private int firedBallCount; //발사된 공 갯수
 	private GameObject makeBall;
 	
 	private int curBallCount = 50;
@@ -262,9 +262,9 @@ public class MultiManager : MonoBehaviour {
 	
 	void gameInit(){
 		
-		totlaBlockCount = 0;
-		totlaRemoveBlockCount = 0;
-		totlaYouRemoveBlockCount = 0;
+		totalBlockCount = 0;
+		totalRemoveBlockCount = 0;
+		totalYouRemoveBlockCount = 0;
 		isReplayReceive = false;
 		isSendReceive = false;
 		
@@ -289,8 +289,8 @@ public class MultiManager : MonoBehaviour {
 		Vars.pause = false;
 		isClear = false;
 		
-		if(c != null){
-			StopCoroutine(c);
+		if(shotRoutine != null){
+			StopCoroutine(shotRoutine);
 		}
 		ballPos.transform.localPosition = new Vector2(0, -496);
 		firstBall = null;
@@ -318,7 +318,7 @@ public class MultiManager : MonoBehaviour {
 					}else if(val == 25){
 						
 					}else{
-						totlaBlockCount++;
+						totalBlockCount++;
 					}
 				}
 			}
@@ -349,7 +349,7 @@ public class MultiManager : MonoBehaviour {
 			for(int n=0;n<Singleton<Levels>.Instance.showLine;n++){
 				if(Singleton<Levels>.Instance.cubes[i,startLine+n] > 0){
 					makeType = Singleton<Levels>.Instance.cubes[i,startLine+n] / 1000;
-					maekHp = Singleton<Levels>.Instance.cubes[i,startLine+n] % 1000;
+					makeHp = Singleton<Levels>.Instance.cubes[i,startLine+n] % 1000;
 					
 					
 					if(makeType == 1){
@@ -373,7 +373,7 @@ public class MultiManager : MonoBehaviour {
 					makeBrick.name="BRICK_"+i+","+n;
 					
 					_makeBrick = makeBrick.GetComponent<BRICK>();
-					_makeBrick.setHp(maekHp);
+					_makeBrick.setHp(makeHp);
 					_makeBrick.setItem(makeType);
 					_makeBrick.x = i;
 					_makeBrick.y = n;
@@ -398,8 +398,8 @@ public class MultiManager : MonoBehaviour {
 		System.GC.Collect ();
 		Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_gameSet"), 1);
 		
-		info_me2.transform.Find("count").GetComponent<UILabel>().text = totlaRemoveBlockCount+"/"+totlaBlockCount;
-		info_you2.transform.Find("count").GetComponent<UILabel>().text = totlaYouRemoveBlockCount+"/"+totlaBlockCount;
+		info_me2.transform.Find("count").GetComponent<UILabel>().text = totalRemoveBlockCount+"/"+totalBlockCount;
+		info_you2.transform.Find("count").GetComponent<UILabel>().text = totalYouRemoveBlockCount+"/"+totalBlockCount;
 		gameStarted = true;
 		
 		gameTime = 120;
@@ -413,7 +413,7 @@ public class MultiManager : MonoBehaviour {
 			for(int n=0;n<1;n++){
 				if(Singleton<Levels>.Instance.cubes[i,startLine] > 0){
 					makeType = Singleton<Levels>.Instance.cubes[i,startLine+n] / 1000;
-					maekHp = Singleton<Levels>.Instance.cubes[i,startLine+n] % 1000;
+					makeHp = Singleton<Levels>.Instance.cubes[i,startLine+n] % 1000;
 					
 					if(makeType == 1){
 						makeBrick = NGUITools.AddChild(gamePanel, brick_rect);
@@ -435,7 +435,7 @@ public class MultiManager : MonoBehaviour {
 					makeBrick.name="BRICK_"+i+","+n;
 					
 					_makeBrick = makeBrick.GetComponent<BRICK>();
-					_makeBrick.setHp(maekHp);
+					_makeBrick.setHp(makeHp);
 					_makeBrick.setItem(makeType);
 					_makeBrick.x = i;
 					_makeBrick.y = n;
@@ -515,27 +515,27 @@ public class MultiManager : MonoBehaviour {
 		}
 		
 		if(Input.GetMouseButtonUp(0)) {
-			f.x = Input.mousePosition.x;
-			f.y = Input.mousePosition.y;
-			touchMove(f);
-			touchEnd(f);
+			touchPos.x = Input.mousePosition.x;
+			touchPos.y = Input.mousePosition.y;
+			touchMove(touchPos);
+			touchEnd(touchPos);
 		}
 		if(Input.GetMouseButton(0)) {
-			f.x = Input.mousePosition.x;
-			f.y = Input.mousePosition.y;
-			touchMove(f);
+			touchPos.x = Input.mousePosition.x;
+			touchPos.y = Input.mousePosition.y;
+			touchMove(touchPos);
 		}
 		
 	}
 	
-	void touchMove(Vector2 f){
+	void touchMove(Vector2 pos){
 		if(Vars.screenWid>1){ 
-			px = (f.x - Screen.width/2) * (720f / Screen.width);
+			px = (pos.x - Screen.width/2) * (720f / Screen.width);
 		}else{
-			px = (f.x - Screen.width/2) * (720*Vars.screenWid / Screen.width);
+			px = (pos.x - Screen.width/2) * (720*Vars.screenWid / Screen.width);
 		}
 		
-		py = (f.y - Screen.height/2) * (1280f / Screen.height);
+		py = (pos.y - Screen.height/2) * (1280f / Screen.height);
 		point.transform.localPosition = new Vector2(px, py);
 		
 		
@@ -551,8 +551,8 @@ public class MultiManager : MonoBehaviour {
 		}
 	}
 	
-	void touchEnd(Vector2 f){
-		py = (f.y - Screen.height/2) * (1280f / Screen.height);
+	void touchEnd(Vector2 pos){
+		py = (pos.y - Screen.height/2) * (1280f / Screen.height);
 		if(point.transform.localPosition.y > ballPos.transform.localPosition.y){
 			if(point.transform.localPosition.y < 410){
 				shotBall();
@@ -569,14 +569,14 @@ public class MultiManager : MonoBehaviour {
 		
 		isShot =true;
 		guide.checkHide();
-		c = StartCoroutine(shot());
+		shotRoutine = StartCoroutine(shot());
 	}
 	
 	
 	IEnumerator shot() {
 		
 		btnShow(callBallBtn);
-		isShotCount = 0;
+		firedBallCount = 0;
 		shotBallCount = curBallCount;
 		removeBallCount = 0;
 		ballList = new List<BallScript>();
@@ -600,13 +600,13 @@ public class MultiManager : MonoBehaviour {
 			}else{
 				makeBall.GetComponent<UISprite>().color = ColorManager.ballColor[Vars.colorNum];
 			}
-			isShotCount++;
+			firedBallCount++;
 			
 			yield return new WaitForSeconds(Vars.timeStep); //루프 정지
 			
 		}
 		ballPos.transform.localPosition = new Vector2(ballPos.transform.localPosition.x, 2000);
-		c = null;
+		shotRoutine = null;
 		makeBall = null;
 	}
 	
@@ -692,7 +692,7 @@ public class MultiManager : MonoBehaviour {
 			ballObj.GetComponent<BallScript>().move(firstBall.transform.localPosition);
 		}
 		resetBallCount.text = "x"+removeBallCount;
-		if(removeBallCount == isShotCount && c == null){
+		if(removeBallCount == firedBallCount && shotRoutine == null){
 			CancelInvoke();
 			Invoke ("resetShot", 0.3f*Time.timeScale);
 		}
@@ -714,27 +714,27 @@ public class MultiManager : MonoBehaviour {
 		
 		if(Vars.bricksArr[brick.x, brick.y] != null){
 			Vars.bricksArr[brick.x, brick.y] = null;
-			totlaRemoveBlockCount++;
+			totalRemoveBlockCount++;
 			GameObject go = NGUITools.AddChild(gamePanel, popEffect[Vars.colorNum]);
 			go.transform.localPosition = obj.transform.localPosition;
 			brickArr.Remove(obj);
 			Destroy (obj);
-			if(totlaRemoveBlockCount == totlaBlockCount){
+			if(totalRemoveBlockCount == totalBlockCount){
 				isClear = true;
 			}
-			info_me2.transform.Find("count").GetComponent<UILabel>().text = totlaRemoveBlockCount+"/"+totlaBlockCount;
-			string info = "REMOVE$"+totlaRemoveBlockCount;
+			info_me2.transform.Find("count").GetComponent<UILabel>().text = totalRemoveBlockCount+"/"+totalBlockCount;
+			string info = "REMOVE$"+totalRemoveBlockCount;
 			sendMessage(info);
 		}
 	}
 	
-	void reveiceRemoveBlock(string str){
+	void receiveRemoveBlock(string str){
 		int count;
-		if(!int.TryParse(str, out count) || count < 0 || count > totlaBlockCount){
+		if(!int.TryParse(str, out count) || count < 0 || count > totalBlockCount){
 			return;
 		}
-		totlaYouRemoveBlockCount = count;
-		info_you2.transform.Find("count").GetComponent<UILabel>().text = totlaYouRemoveBlockCount+"/"+totlaBlockCount;
+		totalYouRemoveBlockCount = count;
+		info_you2.transform.Find("count").GetComponent<UILabel>().text = totalYouRemoveBlockCount+"/"+totalBlockCount;
 	}
 	
 	public void removeItem(GameObject obj) {
@@ -773,9 +773,9 @@ public class MultiManager : MonoBehaviour {
 		
 		
 		Singleton<AudioManager>.Instance.Play(Vars.soundSource.getSnd("snd_call"), 1);
-		if(c != null){
-			StopCoroutine(c);
-			c = null;
+		if(shotRoutine != null){
+			StopCoroutine(shotRoutine);
+			shotRoutine = null;
 		}
 		for(int i=0;i<ballList.Count;i++){
 			if(firstBall != null){
@@ -1066,9 +1066,9 @@ public class MultiManager : MonoBehaviour {
 		timeGauge.fillAmount = gameTime/120f;
 		if(gameTime <= 0){
 			Vars.pause = true;
-			if(totlaRemoveBlockCount > totlaYouRemoveBlockCount){
+			if(totalRemoveBlockCount > totalYouRemoveBlockCount){
 				stageClear();
-			}else if(totlaRemoveBlockCount < totlaYouRemoveBlockCount){
+			}else if(totalRemoveBlockCount < totalYouRemoveBlockCount){
 				gameOver();
 			}else{
 				drawGame();
@@ -1277,7 +1277,7 @@ public class MultiManager : MonoBehaviour {
 		} else if(str.Contains("REMOVE")){ //서버에서 메시지 받기
 			string[] arr = str.Split('$');
 			if(arr.Length > 1){
-				reveiceRemoveBlock(arr[1]);
+				receiveRemoveBlock(arr[1]);
 			}
 		}else if(str.Contains("END")){
 			string[] arr = str.Split('$');
