@@ -55,9 +55,7 @@ public class Levels : Singleton <Levels> {
 
 	IEnumerator GetData(string filename)
 	{
-		string load = filename;
-		
-		WWW www = new WWW(load);
+		WWW www = new WWW(filename);
 		yield return www;
 
 		if(www.error != null)

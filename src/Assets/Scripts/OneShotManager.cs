@@ -392,7 +392,7 @@ public class OneShotManager : MonoBehaviour {
         if (!isShot) {
             if (point.transform.localPosition.y > ballPos.transform.localPosition.y) {
                 if (point.transform.localPosition.y < 370) {
-                    shotAngle = 57.29578f * Mathf.Atan2(py - ballPos.transform.localPosition.y,
+                    shotAngle = Mathf.Rad2Deg * Mathf.Atan2(py - ballPos.transform.localPosition.y,
                         px - ballPos.transform.localPosition.x);
                     shotAngle = Mathf.Clamp(shotAngle, 7f, 173f);
                     
@@ -591,7 +591,7 @@ public class OneShotManager : MonoBehaviour {
 
     #region itemFunc
     public void Lazer_V(int y) {
-        for (int a = 0; a < 11; a++) {
+        for (int a = 0; a < gridX; a++) {
             if (Vars.bricksArr[a,y]!=null){
                 Vars.bricksArr[a,y].remove(1);
             }

@@ -60,7 +60,7 @@ public class SelectStagePanel : MonoBehaviour {
 		for(int i = 0 ; i < Vars.maxStage ; i++) {
 			GameObject temp = NGUITools.AddChild (btns, btnPrefab);
 			temp.name = "STAGE " + (i+1).ToString();
-			StageBtn tempCS = (StageBtn)temp.GetComponent<StageBtn>();
+			StageBtn tempCS = temp.GetComponent<StageBtn>();
 			tempCS.stageNum = (i+1);
 
 			stagebtns [i] = tempCS;

@@ -6,7 +6,7 @@ public class scoreEffect : MonoBehaviour {
 	
 	public void setScore(int score) {
 		txt.text = score.ToString();
-		txt.color = ColorManager.scoreColor[(int)Vars.colorNum];
+		txt.color = ColorManager.scoreColor[Vars.colorNum];
 	}
 
 }

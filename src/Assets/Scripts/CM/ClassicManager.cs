@@ -458,7 +458,7 @@ public class ClassicManager : MonoBehaviour {
         if (!isShot) {
             if (point.transform.localPosition.y > ballPos.transform.localPosition.y) {
                 if (point.transform.localPosition.y < 370) {
-                    shotAngle = 57.29578f * Mathf.Atan2(py - ballPos.transform.localPosition.y, px - ballPos.transform.localPosition.x);
+                    shotAngle = Mathf.Rad2Deg * Mathf.Atan2(py - ballPos.transform.localPosition.y, px - ballPos.transform.localPosition.x);
                     shotAngle = Mathf.Clamp(shotAngle, 7f, 173f);
 
                     if (aaa != 0f) {
@@ -729,7 +729,7 @@ public class ClassicManager : MonoBehaviour {
 
     //레이저구현부
     public void Lazer_V(int y) {
-        for (int i = 0; i < 11; i++) {
+        for (int i = 0; i < gridX; i++) {
             if (Vars.bricksArr[i, y] != null) {
                 Vars.bricksArr[i, y].remove(1);
             }

@@ -542,7 +542,7 @@ public class MultiManager : MonoBehaviour {
 		if(!isShot){
 			if(point.transform.localPosition.y > ballPos.transform.localPosition.y){
 				if(point.transform.localPosition.y < 410){
-					shotAngle = 57.29578f * Mathf.Atan2(py - ballPos.transform.localPosition.y, px - ballPos.transform.localPosition.x);
+					shotAngle = Mathf.Rad2Deg * Mathf.Atan2(py - ballPos.transform.localPosition.y, px - ballPos.transform.localPosition.x);
 					shotAngle = Mathf.Clamp(shotAngle, 7, 173);
 					guide.checkShow();
 					guide.setAngle(shotAngle,ballPos.transform.localPosition.x);
@@ -723,8 +723,7 @@ public class MultiManager : MonoBehaviour {
 				isClear = true;
 			}
 			info_me2.transform.Find("count").GetComponent<UILabel>().text = totalRemoveBlockCount+"/"+totalBlockCount;
-			string info = "REMOVE$"+totalRemoveBlockCount;
-			sendMessage(info);
+			sendMessage("REMOVE$"+totalRemoveBlockCount);
 		}
 	}
 	
@@ -936,8 +935,7 @@ public class MultiManager : MonoBehaviour {
 	#region game
 	
 	void gameLose(){
-		string info = "END$LOSE";
-		sendMessage(info);
+		sendMessage("END$LOSE");
 		gameOver();
 	}
 	
@@ -977,8 +975,7 @@ public class MultiManager : MonoBehaviour {
 	}
 	
 	void gameWin(){
-		string info = "END$WIN";
-		sendMessage(info);
+		sendMessage("END$WIN");
 		stageClear();
 	}
 	
@@ -1081,8 +1078,7 @@ public class MultiManager : MonoBehaviour {
 		replayBtn.GetComponent<BoxCollider>().enabled = false;
 		replayBtn.GetComponent<UISprite>().alpha = 0.5f;
 		
-		string info = "REPLAY$1";
-		sendMessage(info);
+		sendMessage("REPLAY$1");
 		
 		isSendReceive = true;
 		if(isReplayReceive){
@@ -1252,9 +1248,8 @@ public class MultiManager : MonoBehaviour {
 	}
 	
 	void SendData(string str) {
-		string data = str;
 		UTF8Encoding encoding = new UTF8Encoding ();
-		byte[] dataArray = encoding.GetBytes (data);
+		byte[] dataArray = encoding.GetBytes (str);
 		GooglePlayRTM.Instance.SendDataToAll(dataArray, GP_RTM_PackageType.RELIABLE);
 	}
 	
@@ -1285,7 +1280,6 @@ public class MultiManager : MonoBehaviour {
 				receiveGameEnd(arr[1]);
 			}
 		}else if(str.Contains("REPLAY")){
-			string[] arr = str.Split('$');
 			receiveReplay();
 		}
 	}
