@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// JOB 3: the daily reward.
+// The daily reward.
 public class DailyTests
 {
 	[Fact]

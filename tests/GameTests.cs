@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// JOBS 13 to 20: stage play in the player's GAME scene.
+// Stage play in the player's GAME scene.
 public class GameTests
 {
 	static BRICK At(int x, int y) { return Play.Bricks().FirstOrDefault(b => b.x == x && b.y == y); }

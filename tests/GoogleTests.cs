@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// JOBS 4, 7, 8, 9 and 23: the shop's billing, sign-in, cloud save, more games and battle.
+// The shop's billing, sign-in, cloud save, more games and battle.
 public class GoogleTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-// JOB 25: Korean and Japanese sprites from the device's country (the machine's region).
+// Korean and Japanese sprites from the device's country (the machine's region).
 public class LocaleTests
 {
 	static TitleManager TitleIn(string culture)

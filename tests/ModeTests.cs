@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// JOBS 21 and 22: the classic and one-shot modes, from the title.
+// The classic and one-shot modes, from the title.
 public class ModeTests
 {
 	static ClassicManager Classic()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// JOB 12: the stage select.
+// The stage select.
 public class StageTests
 {
 	[Fact]

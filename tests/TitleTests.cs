@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// JOBS 1, 2, 5, 6, 10, 11 and 24, from the player's TITLE scene.
+// The title in the player's TITLE scene: the start, sound, options, the exit panel, stage select, clearing the prefs, and progress kept across runs.
 public class TitleTests
 {
 	[Fact]
