@@ -58,12 +58,12 @@ public class SelectStagePanel : MonoBehaviour {
 		}
 
 		for(int i = 0 ; i < Vars.maxStage ; i++) {
-			GameObject temp = NGUITools.AddChild (btns, btnPrefab);
-			temp.name = "STAGE " + (i+1).ToString();
-			StageBtn tempCS = temp.GetComponent<StageBtn>();
-			tempCS.stageNum = (i+1);
+			GameObject btn = NGUITools.AddChild (btns, btnPrefab);
+			btn.name = "STAGE " + (i+1).ToString();
+			StageBtn stageBtn = btn.GetComponent<StageBtn>();
+			stageBtn.stageNum = (i+1);
 
-			stagebtns [i] = tempCS;
+			stagebtns [i] = stageBtn;
 
 			int _star = 0;
 
@@ -73,19 +73,19 @@ public class SelectStagePanel : MonoBehaviour {
 
 			if(_star>0) {
 				isSelect = false;
-				tempCS.stageSet(_star, false , false);
+				stageBtn.stageSet(_star, false , false);
 			} else if(!isSelect) {
 				isSelect = true;
 				curStage = (i+1);
-				tempCS.stageSet(_star, false , true);
+				stageBtn.stageSet(_star, false , true);
 			} else {
-				tempCS.stageSet(_star, true , false);
+				stageBtn.stageSet(_star, true , false);
 			}
 			if(i > 0 && i%4 == 0) {
 				stPosY -= 170;
 			}
 
-			tempCS.transform.localPosition = new Vector3(stPosX + i%4 * gap, stPosY, 0);
+			stageBtn.transform.localPosition = new Vector3(stPosX + i%4 * gap, stPosY, 0);
 		}
 
 		dragBg.height = (((Vars.maxStage+3)/4)*170);
